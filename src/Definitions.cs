@@ -4,7 +4,6 @@ using Quarovan.Geometry;
 using Quarovan.Geotechnics.Consolidation;
 using Quarovan.Geotechnics.Soils;
 using Quarovan.Stability;
-using Quarovan.Standard.Extensions;
 
 #pragma warning disable 169
 

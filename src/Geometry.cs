@@ -4,11 +4,9 @@ using System.Linq;
 using System.IO;
 using System.Diagnostics;
 using Quarovan.Mathematics;
-using Quarovan.Standard.ErrorHandling;
 using Quarovan.Geometry;
 using Quarovan.Geotechnics.Soils;
 using Quarovan.Stability;
-using Quarovan.Standard.Extensions;
 
 namespace Quarovan.MStab.IO.Classic
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.Serialization;
 using Quarovan.Standard;
-using Quarovan.Standard.IO;
 using Quarovan.Standard.Project;
 
 namespace Quarovan.MStab.IO.Classic

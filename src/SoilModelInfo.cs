@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using Quarovan.MStab.IO.Classic.Constants;
-using Quarovan.Geotechnics.Soils.Stresses;
 using System;
 using Quarovan.Geotechnics.Soils;
 using Quarovan.Geotechnics.Consolidation;

@@ -5,13 +5,12 @@ using Quarovan.Geometry;
 using Quarovan.Geotechnics;
 using Quarovan.Geotechnics.Soils;
 using Quarovan.Stability;
-using Quarovan.Standard.Extensions;
-using ClassicGeometryFunctionDefinitions;
-using ClassicMStabFunctionDefinitions;
+using static Quarovan.MStab.IO.Classic.ClassicGeometryFunctionDefinitions;
+using static Quarovan.MStab.IO.Classic.ClassicMStabFunctionDefinitions;
 using GeometryPoint = Quarovan.Geometry.GeometryPoint;
 using GeometryCurve = Quarovan.Geometry.GeometryCurve;
-using ClassicGeometryPoint = ClassicGeometryFunctionDefinitions.GeometryPoint;
-using ClassicGeometryCurve = ClassicGeometryFunctionDefinitions.GeometryCurve;
+using ClassicGeometryPoint = Quarovan.MStab.IO.Classic.ClassicGeometryFunctionDefinitions.GeometryPoint;
+using ClassicGeometryCurve = Quarovan.MStab.IO.Classic.ClassicGeometryFunctionDefinitions.GeometryCurve;
 
 namespace Quarovan.MStab.IO.Classic
 {
