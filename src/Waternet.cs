@@ -384,16 +384,16 @@ namespace Quarovan.MStab.IO.Classic
                 project.GeotechnicsData.CurrentWaternet.WaternetLineList.Remove(line);
             }
 
-            for (int i = 1; i < project.GeotechnicsData.CurrentWaternet.WaternetLineList.Count; i++)
+            for (int i = 0; i < project.GeotechnicsData.CurrentWaternet.WaternetLineList.Count; i++)
             {
-                WaternetLine previousLine = project.GeotechnicsData.CurrentWaternet.WaternetLineList[i - 1];
+                WaternetLine previousLine = i > 0 ? project.GeotechnicsData.CurrentWaternet.WaternetLineList[i - 1] : null;
                 WaternetLine line = project.GeotechnicsData.CurrentWaternet.WaternetLineList[i];
                 // hasOffset must have an entry for every line that is still in the list, or the
                 // indexer throws. This holds because every line created in AssignWaternetLines is
                 // recorded there. A line that has no near-duplicate just before it has its
                 // creation offset taken off again. A line that does match its neighbour keeps the
                 // offset, so the two stay apart.
-                if (hasOffset[line] && !AreAlmostEqual(previousLine, line, offset))
+                if (hasOffset[line] && (previousLine == null || !AreAlmostEqual(previousLine, line, offset)))
                 {
                     foreach (var point in line.Points)
                     {
