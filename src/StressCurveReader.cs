@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using Quarovan.Geotechnics.Soils;
 using Quarovan.Standard.EventPublisher;
@@ -45,10 +46,8 @@ namespace Quarovan.MStab.IO.Classic
                             string line = lines[lCount];
                             if (!lStartFlag)
                             {
-                                // IndexOf must be greater than zero, so the marker is only found
-                                // when it does not start the line; a line beginning with the
-                                // marker keeps the reader waiting.
-                                lStartFlag = line.IndexOf("BEGINNING OF DATA") > 0;
+                                // The marker may stand anywhere on the line, at its start too.
+                                lStartFlag = line.IndexOf("BEGINNING OF DATA") >= 0;
                                 // Set on every skipped line so that the first data line after the
                                 // marker is always read as a curve name.
                                 lCurveNameFlag = true;
@@ -57,9 +56,9 @@ namespace Quarovan.MStab.IO.Classic
                             {
                                 if (line.Trim().Equals("")) { continue; }
                                 if (line.StartsWith("#")) { continue; }
-                                // The end marker is skipped like a comment, also only when it does
-                                // not start the line; reading just goes on with the next lines.
-                                if (line.IndexOf("END OF FILE") > 0) { continue; }
+                                // The end marker is skipped like a comment, wherever it stands on
+                                // the line; reading just goes on with the next lines.
+                                if (line.IndexOf("END OF FILE") >= 0) { continue; }
                                 else
                                 {
                                     // State machine: a name line, then a count line, then that
@@ -84,26 +83,25 @@ namespace Quarovan.MStab.IO.Classic
                                         string[] TempStringArray = line.Split(new[] { ' ' },StringSplitOptions.RemoveEmptyEntries);
                                         // The first token is the number of point lines that follow
                                         // and the third the number of tests; the second token is
-                                        // ignored. A count of 0 leaves both flags false, so every
-                                        // later line is dropped.
+                                        // ignored. After a count of 0 the next line is a new name.
                                         numberOfRemainingLines = TempStringArray.Length > 0 ? Convert.ToInt32(TempStringArray[0]) : 0;
                                         stressCurve.NumberOfTest = TempStringArray.Length > 2 ? Convert.ToInt32(TempStringArray[2]) : 0;
                                         lNumberOfTestFlag = false;
+                                        lCurveNameFlag = numberOfRemainingLines == 0;
                                     }
                                     else if (numberOfRemainingLines > 0)
                                     {
-                                        // Convert uses the current culture, so the decimal
-                                        // separator in the file must match it or a FormatException
-                                        // escapes.
+                                        // Numbers use a point as decimal mark, whatever the
+                                        // current culture.
                                         string [] TempStringArray = line.Split(new[]{' '}, StringSplitOptions.RemoveEmptyEntries);
                                         var sigmaTau = new SigmaTau();
-                                        sigmaTau.Sigma = TempStringArray.Length > 0 ? Convert.ToDouble(TempStringArray[0]) : 0;
-                                        sigmaTau.Tau = TempStringArray.Length > 1 ? Convert.ToDouble(TempStringArray[1]) : 0;
+                                        sigmaTau.Sigma = TempStringArray.Length > 0 ? Convert.ToDouble(TempStringArray[0], CultureInfo.InvariantCulture) : 0;
+                                        sigmaTau.Tau = TempStringArray.Length > 1 ? Convert.ToDouble(TempStringArray[1], CultureInfo.InvariantCulture) : 0;
                                         // When the characteristic or mean column is absent, it
                                         // falls back to Tau. For example "10 5" gives Sigma 10 and
                                         // Tau, TauCharacteristic and TauMean all 5.
-                                        sigmaTau.TauCharacteristic = TempStringArray.Length > 2 ? Convert.ToDouble(TempStringArray[2]) : sigmaTau.Tau;
-                                        sigmaTau.TauMean = TempStringArray.Length > 3 ? Convert.ToDouble(TempStringArray[3]) : sigmaTau.Tau;
+                                        sigmaTau.TauCharacteristic = TempStringArray.Length > 2 ? Convert.ToDouble(TempStringArray[2], CultureInfo.InvariantCulture) : sigmaTau.Tau;
+                                        sigmaTau.TauMean = TempStringArray.Length > 3 ? Convert.ToDouble(TempStringArray[3], CultureInfo.InvariantCulture) : sigmaTau.Tau;
                                         stressCurve.SigmaTaus.Add(sigmaTau);
 
                                         numberOfRemainingLines--;

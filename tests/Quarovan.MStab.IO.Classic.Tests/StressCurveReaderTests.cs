@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Xunit;
@@ -11,7 +12,7 @@ namespace Quarovan.MStab.IO.Classic.Tests
         public void ReadsCurvesAfterTheStartMarkerSkippingCommentsBlanksAndTheEndMarker()
         {
             string path = ImportTests.WriteTemp("curves.txt",
-                "Stress curve file\nBEGINNING OF DATA\nignored\n--- BEGINNING OF DATA ---\n# comment\n\n" +
+                "Stress curve file\nignored\n--- BEGINNING OF DATA ---\n# comment\n\n" +
                 "Peat curve\n2 0 3\n0 5\n10 8 7 6\n--- END OF FILE ---\nClay curve\n1 0\n  20   9  \n");
 
             var curves = new StressCurveReader().ReadStressCurves(path);
@@ -22,6 +23,19 @@ namespace Quarovan.MStab.IO.Classic.Tests
             Assert.Equal((5.0, 5.0, 5.0), (curves[0].SigmaTaus[0].Tau, curves[0].SigmaTaus[0].TauCharacteristic, curves[0].SigmaTaus[0].TauMean));
             Assert.Equal((8.0, 7.0, 6.0), (curves[0].SigmaTaus[1].Tau, curves[0].SigmaTaus[1].TauCharacteristic, curves[0].SigmaTaus[1].TauMean));
             Assert.Equal(9.0, curves[1].SigmaTaus.Single().Tau);
+
+            // The file's decimal point holds whatever the machine's culture uses.
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("nl-NL");
+                curves = new StressCurveReader().ReadStressCurves(ImportTests.WriteTemp("curves.txt", "-- BEGINNING OF DATA\nA\n1 0\n10.5 2.25\n"));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+            Assert.Equal((10.5, 2.25), (curves[0].SigmaTaus[0].Sigma, curves[0].SigmaTaus[0].Tau));
         }
 
         [Fact]
