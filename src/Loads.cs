@@ -45,9 +45,8 @@ namespace Quarovan.MStab.IO.Classic
                 stabilityModel.DefaultNail.YieldForce = mStabDefaultNail.yieldForce;
                 stabilityModel.DefaultNail.PlasticMoment = mStabDefaultNail.plasticMoment;
                 stabilityModel.DefaultNail.BendingStiffness = mStabDefaultNail.bendingStiffness;
-                // The default nail sets UseFacing when bearingPlate is 0, while each nail below
-                // sets it when bearingPlate is not 0. The two tests are reversed.
-                stabilityModel.DefaultNail.UseFacing = mStabDefaultNail.bearingPlate == 0;
+                // Like each nail below, the default nail sets UseFacing when bearingPlate is not 0.
+                stabilityModel.DefaultNail.UseFacing = mStabDefaultNail.bearingPlate != 0;
                 stabilityModel.DefaultNail.MaxMom = mStabDefaultNail.plasticMoment;
                 stabilityModel.DefaultNail.EI = mStabDefaultNail.bendingStiffness;
                 stabilityModel.DefaultNail.MaxPullForce = mStabDefaultNail.yieldForce;

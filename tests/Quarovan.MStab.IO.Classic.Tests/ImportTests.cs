@@ -73,6 +73,7 @@ namespace Quarovan.MStab.IO.Classic.Tests
 
             Assert.Equal(("Traffic", 13.0, 2.0), (model.LineLoads.Single().Name, model.LineLoads[0].Magnitude, model.LineLoads[0].Z));
             Assert.Equal(6, model.DefaultNail.Length);
+            Assert.True(model.DefaultNail.UseFacing);
             Assert.Equal(-120, model.Nails.Single().Direction);
             Assert.Equal(2, model.Nails[0].ShearStressCurve.ShearStresses.Count);
             Assert.Equal(15, model.UniformLoads.Single().XEnd);
