@@ -68,7 +68,7 @@ namespace Quarovan.MStab.IO.Classic
                     // Indices are 1-based: the first call asks for index 1.
                     i++;
                     found = ClassicGeometryFunctionDefinitions.ClassicGetGeoPoint(handle, i, ref geometryPoint);
-                    aGeometryPoints.Add(geometryPoint);
+                    if (found) aGeometryPoints.Add(geometryPoint);
                 }
             }
             catch (Exception)
@@ -91,10 +91,10 @@ namespace Quarovan.MStab.IO.Classic
                 while (found)
                 {
                     // Same 1-based walk as for points; the loop ends at the first index the reader
-                    // does not find.
+                    // does not find, and that index adds nothing.
                     i++;
                     found = ClassicGeometryFunctionDefinitions.ClassicGetGeoCurves(handle, i, ref geometryCurve);
-                    aGeometryCurves.Add(geometryCurve);
+                    if (found) aGeometryCurves.Add(geometryCurve);
                 }
             }
             catch (Exception e)

@@ -470,11 +470,10 @@ namespace Quarovan.MStab.IO.Classic
             {
                 for (int j = 0; j < previousBoundaryCurves.Length && previousBoundaryCurves[j] != 0; j++)
                 {
-                    // Curve numbers are used directly as 0-based list indices here, while
-                    // FillLineWithPoints subtracts 1. Numbers at or beyond the list length are
-                    // skipped.
-                    if (curves.Count > currentBoundaryCurves[i] && curves.Count > previousBoundaryCurves[j]
-                        && AreCurvesEqual(curves[currentBoundaryCurves[i]], curves[previousBoundaryCurves[j]]))
+                    // Curve numbers are 1-based, as in FillLineWithPoints. Numbers beyond the
+                    // list length are skipped.
+                    if (curves.Count >= currentBoundaryCurves[i] && curves.Count >= previousBoundaryCurves[j]
+                        && AreCurvesEqual(curves[currentBoundaryCurves[i] - 1], curves[previousBoundaryCurves[j] - 1]))
                     {
                         return true;
                     }
@@ -499,8 +498,8 @@ namespace Quarovan.MStab.IO.Classic
                     int[] nextBoundaryCurves = boundaryCollection.boundaries[j].curvesIndices;
                     for (int k = 0; k < nextBoundaryCurves.Length && nextBoundaryCurves[k] != 0; k++)
                     {
-                        if (curves.Count > currentBoundaryCurves[i] && curves.Count > nextBoundaryCurves[k]
-                            && AreCurvesEqual(curves[currentBoundaryCurves[i]], curves[nextBoundaryCurves[k]]))
+                        if (curves.Count >= currentBoundaryCurves[i] && curves.Count >= nextBoundaryCurves[k]
+                            && AreCurvesEqual(curves[currentBoundaryCurves[i] - 1], curves[nextBoundaryCurves[k] - 1]))
                         {
                             foundMatching = true;
                             break;
@@ -536,8 +535,8 @@ namespace Quarovan.MStab.IO.Classic
                     int[] nextBoundaryCurves = boundaryCollection.boundaries[j].curvesIndices;
                     for (int k = 0; k < nextBoundaryCurves.Length && nextBoundaryCurves[k] != 0; k++)
                     {
-                        if (curves.Count > currentBoundaryCurves[i] && curves.Count > nextBoundaryCurves[k]
-                            && AreCurvesEqual(curves[currentBoundaryCurves[i]], curves[nextBoundaryCurves[k]]))
+                        if (curves.Count >= currentBoundaryCurves[i] && curves.Count >= nextBoundaryCurves[k]
+                            && AreCurvesEqual(curves[currentBoundaryCurves[i] - 1], curves[nextBoundaryCurves[k] - 1]))
                         {
                             foundMatching = true;
                             break;

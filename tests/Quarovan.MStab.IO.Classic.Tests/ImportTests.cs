@@ -165,15 +165,17 @@ namespace Quarovan.MStab.IO.Classic.Tests
         public void OverlappingWaternetLinesOfOneHeadLineKeepOnlyTheirOwnPart()
         {
             // Boundary 1 comes down onto boundary 0 at x = 25; both layers put head line 2 on it.
+            // The two boundaries share curve 6, the highest curve number.
             string sti = "[GeometryPoint]\n1 = 0 -10 0 1\n2 = 25 -10 0 1\n3 = 50 -10 0 1\n4 = 0 -3 0 1\n5 = 0 0 0 1\n" +
                          "6 = 50 0 0 1\n7 = 0 -1 0 2\n8 = 50 -1 0 2\n9 = 0 1 0 2\n10 = 50 1 0 2\n" +
-                         "[GeometryCurve]\n1 = 1 2\n2 = 2 3\n3 = 4 2\n4 = 5 6\n5 = 7 8\n6 = 9 10\n" +
+                         "[GeometryCurve]\n1 = 1 2\n2 = 4 2\n3 = 5 6\n4 = 7 8\n5 = 9 10\n6 = 2 3\n" +
                          "[GeometryBoundaries]\nnumberOfBoundaries = 3\nboundaries[0].numberOfCurvesOnBoundary = 2\n" +
-                         "boundaries[0].curvesIndices = 1 2\nboundaries[1].numberOfCurvesOnBoundary = 2\nboundaries[1].curvesIndices = 3 2\n" +
-                         "boundaries[2].numberOfCurvesOnBoundary = 1\nboundaries[2].curvesIndices = 4\n" +
+                         "boundaries[0].curvesIndices = 1 6\nboundaries[1].numberOfCurvesOnBoundary = 2\nboundaries[1].curvesIndices = 2 6\n" +
+                         "boundaries[2].numberOfCurvesOnBoundary = 1\nboundaries[2].curvesIndices = 3\n" +
                          "[GeometryLayers]\nnumberOfLayers = 2\nlayers[0].p1AtTop = 2\nlayers[0].p1AtBottom = 2\nlayers[0].boundaryTopLayer = 1\n" +
                          "layers[1].p1AtTop = 1\nlayers[1].p1AtBottom = 2\nlayers[1].boundaryTopLayer = 2\nlayers[1].boundaryBottomLayer = 1\n" +
-                         "[GeometryPiezoLines]\nnumberOfLines = 2\npiezoLine[0].curveIndices = 5\npiezoLine[1].curveIndices = 6\n";
+                         "[GeometryPiezoLines]\nnumberOfLines = 2\npiezoLine[0].curveIndices = 4\npiezoLine[1].curveIndices = 5\n" +
+                         "[ReferenceLevelCu]\ncuReferenceLevel = 1\n";
             Quarovan.Geotechnics.Waternet waternet = Convert(WriteTemp("pinch.sti", sti)).GeotechnicsData.CurrentWaternet;
 
             var lines = waternet.WaternetLineList.Select(line => line.Points.Select(point => (point.X, point.Z))).ToArray();
