@@ -1,7 +1,6 @@
 /*
- * Declares the exception the GetClassicMStab methods raise when a getter returns false, which they
- * catch themselves. The protected constructor lets [Serializable] instances be rebuilt after
- * serialization.
+ * Declares the exception the GetClassicMStab methods raise when a getter returns false. The
+ * protected constructor lets [Serializable] instances be rebuilt after serialization.
  */
 using System;
 using System.Runtime.Serialization;

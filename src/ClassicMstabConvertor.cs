@@ -271,9 +271,8 @@ namespace Quarovan.MStab.IO.Classic
             {
                 throw(new Exception("Invalid ClassicMStab FileHandle"));    
             }
-            // Exceptions from any reader are caught and dropped at the end of this try. A failing
-            // step therefore skips every later one, earlier results stay in the model, and
-            // ConvertClassicMStab still returns that partly filled model.
+            // An exception from any reader skips every later step and is passed on, so that
+            // ConvertClassicMStab returns null rather than a partly filled model.
             try
             {
                 //-----------------------------------------------
@@ -360,7 +359,7 @@ namespace Quarovan.MStab.IO.Classic
             }
             catch (Exception)
             {
-                
+                throw;
             }
         }
 

@@ -83,9 +83,9 @@ namespace Quarovan.MStab.IO.Classic
         /// rebuilds them in stabilityModel. The steps are: points, curves, split curves and layer
         /// surfaces, then the outer boundary loop, then the Left/Right/Bottom limits, and finally
         /// removal of curves and points that nothing uses. Water points go only into
-        /// waternetGeometryPoints and are never added to the model. Each stage swallows its own
-        /// exceptions, so a failing stage leaves a partial geometry and the later stages still run
-        /// on it.
+        /// waternetGeometryPoints and are never added to the model. A failed read throws before the
+        /// model is changed. Each later stage swallows its own exceptions, so a failing stage leaves
+        /// a partial geometry and the later stages still run on it.
         /// </summary>
         public void GetGeometryData(int handle, StabilityModel stabilityModel,
             ref Dictionary<GeometrySurface, int> aSurfaceDictionary,
@@ -117,8 +117,7 @@ namespace Quarovan.MStab.IO.Classic
                 // read the data from the input file
                 try
                 {
-                    // A failure here leaves the remaining lists null. The later loops then throw
-                    // NullReferenceException, which their empty catches swallow.
+                    // A failed read ends the import here, before the model is changed.
                     GetClassicGeometry.GetClassicGeometryPoints(handle, ref classicGeometryPoints);
                     GetClassicGeometry.GetClassicGeometryCurves(handle, ref classicGeometryCurves);
                     GetClassicGeometry.GetClassicGeometryBoundaries(handle, ref classicGeometryBoundaries);
@@ -127,6 +126,7 @@ namespace Quarovan.MStab.IO.Classic
                 }
                 catch (Exception)
                 {
+                    throw;
                 }
 
                 // The limits are widened to the extremes first so that nothing created below falls
@@ -272,99 +272,101 @@ namespace Quarovan.MStab.IO.Classic
                 catch (Exception)
                 {
                 }
-                // This throws ArgumentOutOfRangeException when no outer curve was found, and the
-                // catch below handles only GeometryException.
-                geometryBoundaryLoop.CurveList.Add(mlLoop.CurveList[0]);
-
-
-                // set first value of geometryBoundaryLoopCurve list as head of curves
-                GeometryCurve currentCurve = mlLoop.CurveList[0];
-
-                // remove first curve
-                mlLoop.CurveList.Remove(mlLoop.CurveList[0]);
-
-                //Find first Point of loop
-                GeometryPoint mPoint = null;
-                // The walk starts from the leftmost end of the first outer curve, or its lower end
-                // when the curve is vertical.
-                if (currentCurve.HeadPoint.X < currentCurve.EndPoint.X)
+                // Without any outer curve (no surfaces) there is no boundary loop to build.
+                if (mlLoop.CurveList.Count > 0)
                 {
-                    mPoint = currentCurve.HeadPoint;
-                }
-                else if (currentCurve.HeadPoint.X == currentCurve.EndPoint.X && currentCurve.HeadPoint.Z < currentCurve.EndPoint.Z)
-                {
-                    mPoint = currentCurve.HeadPoint;
-                }
-                else
-                {
-                    mPoint = currentCurve.EndPoint;
-                }
+                    geometryBoundaryLoop.CurveList.Add(mlLoop.CurveList[0]);
 
 
-                int correctList = 0;
-                try
-                {
-                    //check up how many connected curves are found;
-                    bool bFound = true;
-                    // Each pass appends the curve attached to mPoint and moves mPoint to that
-                    // curve's far end. The walk stops when a pass finds no attached curve, so a
-                    // gap leaves the remaining curves out of the loop.
-                    while (bFound && mlLoop.CurveList.Count > 0)
+                    // set first value of geometryBoundaryLoopCurve list as head of curves
+                    GeometryCurve currentCurve = mlLoop.CurveList[0];
+
+                    // remove first curve
+                    mlLoop.CurveList.Remove(mlLoop.CurveList[0]);
+
+                    //Find first Point of loop
+                    GeometryPoint mPoint = null;
+                    // The walk starts from the leftmost end of the first outer curve, or its lower end
+                    // when the curve is vertical.
+                    if (currentCurve.HeadPoint.X < currentCurve.EndPoint.X)
                     {
-                        for (int i = 0; i < mlLoop.CurveList.Count; i++)
+                        mPoint = currentCurve.HeadPoint;
+                    }
+                    else if (currentCurve.HeadPoint.X == currentCurve.EndPoint.X && currentCurve.HeadPoint.Z < currentCurve.EndPoint.Z)
+                    {
+                        mPoint = currentCurve.HeadPoint;
+                    }
+                    else
+                    {
+                        mPoint = currentCurve.EndPoint;
+                    }
+
+
+                    int correctList = 0;
+                    try
+                    {
+                        //check up how many connected curves are found;
+                        bool bFound = true;
+                        // Each pass appends the curve attached to mPoint and moves mPoint to that
+                        // curve's far end. The walk stops when a pass finds no attached curve, so a
+                        // gap leaves the remaining curves out of the loop.
+                        while (bFound && mlLoop.CurveList.Count > 0)
                         {
-                            bFound = false;
-                            //We only test if one side of the mlLoop curve is attached 
-                            //to the curent curve
-                            GeometryCurve curCurve = mlLoop.CurveList[i];
-                            if (curCurve != currentCurve)
+                            for (int i = 0; i < mlLoop.CurveList.Count; i++)
                             {
-                                if (mPoint == curCurve.EndPoint || mPoint == curCurve.HeadPoint)
+                                bFound = false;
+                                //We only test if one side of the mlLoop curve is attached 
+                                //to the curent curve
+                                GeometryCurve curCurve = mlLoop.CurveList[i];
+                                if (curCurve != currentCurve)
                                 {
-                                    if (mPoint == curCurve.EndPoint)
+                                    if (mPoint == curCurve.EndPoint || mPoint == curCurve.HeadPoint)
                                     {
-                                        mPoint = curCurve.HeadPoint;
-                                        // correctList counts curves walked head-to-end minus those
-                                        // walked end-to-head. A positive total reverses the loop's
-                                        // curve order. Reversing only the list does not change
-                                        // each curve's own head/end order.
-                                        correctList--;
+                                        if (mPoint == curCurve.EndPoint)
+                                        {
+                                            mPoint = curCurve.HeadPoint;
+                                            // correctList counts curves walked head-to-end minus those
+                                            // walked end-to-head. A positive total reverses the loop's
+                                            // curve order. Reversing only the list does not change
+                                            // each curve's own head/end order.
+                                            correctList--;
 
+                                        }
+                                        else
+                                        {
+                                            mPoint = curCurve.EndPoint;
+                                            correctList++;
+
+                                        }
+                                        currentCurve = curCurve;
+
+                                        geometryBoundaryLoop.CurveList.Add(curCurve);
+                                        mlLoop.CurveList.Remove(curCurve);
+                                        bFound = true;
+                                        break;
                                     }
-                                    else
-                                    {
-                                        mPoint = curCurve.EndPoint;
-                                        correctList++;
-
-                                    }
-                                    currentCurve = curCurve;
-
-                                    geometryBoundaryLoop.CurveList.Add(curCurve);
-                                    mlLoop.CurveList.Remove(curCurve);
-                                    bFound = true;
-                                    break;
                                 }
                             }
                         }
-                    }
 
-                    //reverse the list if not correct
-                    if (correctList > 0)
-                    {
-                        geometryBoundaryLoop.CurveList.Reverse();
+                        //reverse the list if not correct
+                        if (correctList > 0)
+                        {
+                            geometryBoundaryLoop.CurveList.Reverse();
+                        }
                     }
+                    catch (Exception)
+                    {
+                    }
+                    stabilityModel.Geometry.Create(geometryBoundaryLoop);
                 }
-                catch (Exception)
-                {
-                }
-                stabilityModel.Geometry.Create(geometryBoundaryLoop);
                 #endregion
 
                 #region Geometry directions
 
                 // for stability calculation it is necessary to determine the outer 
                 // geometry boundaries property in the SoilModel (Left, Right, Bottom)
-                if (stabilityModel.Geometry.Points.Count > 0)
+                if (stabilityModel.Geometry.Loops.Count > 0)
                 {
                     // find the maximum and minimum in x-dir
                     double left = Double.MaxValue, right = Double.MinValue, bottom = Double.MaxValue;

@@ -3,9 +3,8 @@
  * result object for a given handle. Every method follows the same path: create the result only
  * when the caller passed null, seed its string fields with 1024 NUL characters, and call the
  * getter with the handle and the ref argument. A false result becomes a ClassicMStabException that
- * the method's own catch takes at once, so all methods return normally and the ref argument holds
- * whatever the getter left in it. The handle is passed through untouched and is neither checked
- * nor released here.
+ * is passed on to the caller. The handle is passed through untouched and is neither checked nor
+ * released here.
  */
 using Quarovan.Geometry;
 using static Quarovan.MStab.IO.Classic.ClassicMStabFunctionDefinitions;
@@ -44,13 +43,13 @@ namespace Quarovan.MStab.IO.Classic
                 aIdentificationTitles.projectTitle2 = new string(str);
                 aIdentificationTitles.projectTitle3 = new string(str);
                 
-                // The exception thrown here never leaves the method, since the catch directly
-                // below takes it.
+                // The exception thrown here is passed on by the catch directly below.
                 if (!ClassicGetIdentificationTitles(handle, ref aIdentificationTitles))
                     throw(new ClassicMStabException("Could not get object from ClassicMStab"));
             }
             catch (ClassicMStabException)
             {
+                throw;
             }
         }
         /// <summary>
@@ -69,14 +68,14 @@ namespace Quarovan.MStab.IO.Classic
                     // parameterless constructor leaves it.
                     aConsolidationDegree = new MStabConsolidationDegree();
                 }
-                // Only ClassicMStabException is caught. An exception of any other type from the
-                // getter propagates to the caller, and the same holds in every method of this
-                // class.
+                // Any exception from the getter, a ClassicMStabException included, propagates to
+                // the caller, and the same holds in every method of this class.
                 if (!ClassicGetConsolidationDegree(handle, ref aConsolidationDegree))
                     throw (new ClassicMStabException("Could not get object from ClassicMStab"));
             }
             catch (ClassicMStabException)
             {
+                throw;
             }
         }
         /// <summary>
@@ -100,6 +99,7 @@ namespace Quarovan.MStab.IO.Classic
             }
             catch (ClassicMStabException)
             {
+                throw;
             }
         }
         /// <summary>
@@ -123,6 +123,7 @@ namespace Quarovan.MStab.IO.Classic
             }
             catch (ClassicMStabException)
             {
+                throw;
             }
         }
         /// <summary>
@@ -146,6 +147,7 @@ namespace Quarovan.MStab.IO.Classic
             }
             catch (ClassicMStabException)
             {
+                throw;
             }
         }
         /// <summary>
@@ -171,8 +173,7 @@ namespace Quarovan.MStab.IO.Classic
                     for (int i = 0; i < 10; i++)
                     {
                         // The loop bound of 10 must match the array length above. A larger bound
-                        // would throw IndexOutOfRangeException, which the catch below does not
-                        // take.
+                        // would throw IndexOutOfRangeException.
                         aLineLoads.lineLoad[i].itemName = new string(str);
                     }
                 }
@@ -181,6 +182,7 @@ namespace Quarovan.MStab.IO.Classic
             }
             catch (ClassicMStabException)
             {
+                throw;
             }
         }
         /// <summary>
@@ -203,6 +205,7 @@ namespace Quarovan.MStab.IO.Classic
             }
             catch (ClassicMStabException)
             {
+                throw;
             }
         }
         /// <summary>
@@ -227,10 +230,12 @@ namespace Quarovan.MStab.IO.Classic
                         aNails.nail[i].itemName = new string(str);
                     }
                 }
-                ClassicGetNails(handle, ref aNails);
+                if (!ClassicGetNails(handle, ref aNails))
+                    throw (new ClassicMStabException("Could not get object from ClassicMStab"));
             }
             catch (ClassicMStabException)
             {
+                throw;
             }
         }
         /// <summary>
@@ -260,6 +265,7 @@ namespace Quarovan.MStab.IO.Classic
             }
             catch (ClassicMStabException)
             {
+                throw;
             }
         }
         /// <summary>
@@ -283,6 +289,7 @@ namespace Quarovan.MStab.IO.Classic
             }
             catch (ClassicMStabException)
             {
+                throw;
             }
         }
         /// <summary>
@@ -299,13 +306,13 @@ namespace Quarovan.MStab.IO.Classic
                 {
                     aEarthquake = new MStabEarthQuake();
                 }
-                // As with the earthquake degree, a false return is absorbed here, and aEarthquake
-                // keeps what the getter left in it.
+                // As with the earthquake degree, a false return is passed on as an exception.
                 if (!ClassicGetEarthQuake(handle, ref aEarthquake))
                     throw (new ClassicMStabException("Could not get object from ClassicMStab"));
             }
             catch (ClassicMStabException)
             {
+                throw;
             }
         }
         /// <summary>
@@ -329,6 +336,7 @@ namespace Quarovan.MStab.IO.Classic
             }
             catch (ClassicMStabException)
             {
+                throw;
             }
         }
         /// <summary>
@@ -358,6 +366,7 @@ namespace Quarovan.MStab.IO.Classic
             }
             catch (ClassicMStabException)
             {
+                throw;
             }
         }
         /// <summary>
@@ -380,6 +389,7 @@ namespace Quarovan.MStab.IO.Classic
             }
             catch (ClassicMStabException)
             {
+                throw;
             }
         }
         /// <summary>
@@ -409,6 +419,7 @@ namespace Quarovan.MStab.IO.Classic
             }
             catch (ClassicMStabException)
             {
+                throw;
             }
         }
         /// <summary>
@@ -432,6 +443,7 @@ namespace Quarovan.MStab.IO.Classic
             }
             catch (ClassicMStabException)
             {
+                throw;
             }
         }
         /// <summary>
@@ -455,6 +467,7 @@ namespace Quarovan.MStab.IO.Classic
             }
             catch (ClassicMStabException)
             {
+                throw;
             }
         }
         /// <summary>
@@ -480,6 +493,7 @@ namespace Quarovan.MStab.IO.Classic
             }
             catch (ClassicMStabException)
             {
+                throw;
             }
         }
         /// <summary>
@@ -503,6 +517,7 @@ namespace Quarovan.MStab.IO.Classic
             }
             catch (ClassicMStabException)
             {
+                throw;
             }
         }
         /// <summary>
@@ -519,13 +534,13 @@ namespace Quarovan.MStab.IO.Classic
                 {
                     slipInterval = new MStabSlipInterval();
                 }
-                // This is the only method with its own message text. Since the catch below takes
-                // the exception, the message never reaches a caller.
+                // This is the only method with its own message text.
                 if (!ClassicGetSlipInterval(handle, ref slipInterval))
                     throw (new ClassicMStabException("Could not get slip interval from ClassicMStab"));
             }
             catch (ClassicMStabException)
             {
+                throw;
             }
         }
         /// <summary>
@@ -548,6 +563,7 @@ namespace Quarovan.MStab.IO.Classic
             }
             catch (ClassicMStabException)
             {
+                throw;
             }
         }
         /// <summary>
@@ -571,6 +587,7 @@ namespace Quarovan.MStab.IO.Classic
             }
             catch (ClassicMStabException)
             {
+                throw;
             }
         }
         /// <summary>
@@ -594,6 +611,7 @@ namespace Quarovan.MStab.IO.Classic
             }
             catch (ClassicMStabException)
             {
+                throw;
             }
         }
         /// <summary>
@@ -617,6 +635,7 @@ namespace Quarovan.MStab.IO.Classic
             }
             catch (ClassicMStabException)
             {
+                throw;
             }
         }
         /// <summary>
@@ -640,6 +659,7 @@ namespace Quarovan.MStab.IO.Classic
             }
             catch (ClassicMStabException)
             {
+                throw;
             }
         }
         /// <summary>
@@ -663,6 +683,7 @@ namespace Quarovan.MStab.IO.Classic
             }
             catch (ClassicMStabException)
             {
+                throw;
             }
         }
         /// <summary>
@@ -686,6 +707,7 @@ namespace Quarovan.MStab.IO.Classic
             }
             catch (ClassicMStabException)
             {
+                throw;
             }
         }
         /// <summary>
@@ -708,6 +730,7 @@ namespace Quarovan.MStab.IO.Classic
             }
             catch (ClassicMStabException)
             {
+                throw;
             }
         }
         /// <summary>
@@ -733,6 +756,7 @@ namespace Quarovan.MStab.IO.Classic
             }
             catch (ClassicMStabException)
             {
+                throw;
             }
         }
         /// <summary>
@@ -762,6 +786,7 @@ namespace Quarovan.MStab.IO.Classic
             }
             catch (ClassicMStabException)
             {
+                throw;
             }
         }
         /// <summary>
@@ -785,6 +810,7 @@ namespace Quarovan.MStab.IO.Classic
             }
             catch (ClassicMStabException)
             {
+                throw;
             }
         }
         /// <summary>
@@ -808,6 +834,7 @@ namespace Quarovan.MStab.IO.Classic
             }
             catch (ClassicMStabException)
             {
+                throw;
             }
         }
         /// <summary>
@@ -831,6 +858,7 @@ namespace Quarovan.MStab.IO.Classic
             }
             catch (ClassicMStabException)
             {
+                throw;
             }
         }
         #endregion //Methods

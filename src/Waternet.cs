@@ -35,9 +35,9 @@ namespace Quarovan.MStab.IO.Classic
             catch (Exception e)
             {
                 Trace.WriteLine("Could not get classic waterobjects" + e.ToString());
+                throw;
             }
 
-            // If the read above failed, these objects are still null and this line throws.
             stabilityModel.GeotechnicsData.CurrentWaternet.UnitWeight = unitWeightWater.gamWater;
             stabilityModel.GeotechnicsData.UseMSeepNetLocation = mSeepNet.mSeepFileName;
             stabilityModel.GeotechnicsData.MakeNegativePressureZero = mSeepNet.netMakeZero;
@@ -209,6 +209,7 @@ namespace Quarovan.MStab.IO.Classic
             catch (Exception e)
             {
                 Trace.WriteLine("Could not get classic waterobjects" + e.ToString());
+                throw;
             }
 
             try
@@ -360,6 +361,7 @@ namespace Quarovan.MStab.IO.Classic
             catch (Exception e)
             {
                 Trace.WriteLine("Could not get headlines" + e.ToString());
+                throw;
             }
         }
 

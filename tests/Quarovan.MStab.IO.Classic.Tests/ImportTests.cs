@@ -101,6 +101,13 @@ namespace Quarovan.MStab.IO.Classic.Tests
 
             Assert.Equal(1.05, model.ProbabilisticDefaults.LimitValueVanStochast.Mean);
             Assert.Equal(DistributionType.ldLogNormal, model.ProbabilisticDefaults.CohesionStochast.DistributionType);
+
+            // Without geometry the default limits are set and every later reader still runs.
+            string text = File.ReadAllText(Full);
+            string start = text.Substring(0, text.IndexOf("[GeometryPoint]"));
+            model = Convert(WriteTemp("nogeo.sti", start + text.Substring(text.IndexOf("[UnitWeightWater]"))));
+            Assert.Equal((0.0, 50.0, -10.0), (model.Geometry.Left, model.Geometry.Right, model.Geometry.Bottom));
+            Assert.Equal(0.9, model.ZoneAreas.RemoldingFactor);
         }
 
         [Fact]
@@ -120,6 +127,11 @@ namespace Quarovan.MStab.IO.Classic.Tests
         {
             Assert.Null(Convert(WriteTemp("dike.txt", File.ReadAllText(Full))));
             Assert.Null(Convert(WriteTemp("dike.sti", "[Model]\nunknownField = 1\n")));
+            // A reader that fails part way (an unknown soil type code, a piezometric line without
+            // curves) gives no model rather than a partly filled one.
+            string text = File.ReadAllText(Full);
+            Assert.Null(Convert(WriteTemp("dike.sti", text.Replace("SoilSoilType = 1", "SoilSoilType = 7"))));
+            Assert.Null(Convert(WriteTemp("dike.sti", text.Replace("piezoLine[1].curveIndices = 6\n", ""))));
 
             var model = new StabilityModel();
             new Converter().ImportGeoDataFromClassicGeoFile(model, WriteTemp("dike.sti", GeometrySections()));

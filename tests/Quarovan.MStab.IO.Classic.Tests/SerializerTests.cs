@@ -68,6 +68,8 @@ namespace Quarovan.MStab.IO.Classic.Tests
             string written = Path.Combine(Path.GetDirectoryName(ImportTests.WriteTemp("x", "")), "written.sti");
             Assert.True(session.ClassicWriteMStabFile(written));
             session.ClassicDestroyHandle();
+            MStabIdentificationTitles titles = null;
+            Assert.Throws<ClassicMStabException>(() => GetClassicMStab.GetClassicIdentificationTitles(handle, ref titles));
 
             var model = ImportTests.Convert(written);
             Assert.Equal(26, model.LineLoads[0].Magnitude);
