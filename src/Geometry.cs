@@ -191,7 +191,8 @@ namespace Quarovan.MStab.IO.Classic
                         };
 
                         //if the start or end point is waternet do not add it
-                        if (classicGeometryPoints[classicGeometryCurves[index].pointIndices[0] - 1].pointType != (int)PointType.ptWaterPoint)
+                        if (classicGeometryPoints[classicGeometryCurves[index].pointIndices[0] - 1].pointType != (int)PointType.ptWaterPoint
+                            && classicGeometryPoints[classicGeometryCurves[index].pointIndices[1] - 1].pointType != (int)PointType.ptWaterPoint)
                         {
                             // Point indices in the file are 1-based. End points are looked up by
                             // exact coordinates, which also finds the point that replaced a
@@ -781,10 +782,11 @@ namespace Quarovan.MStab.IO.Classic
                         newPointList.Add(regCurve.Value[i]);
                     }
 
-                    // Pieces follow ascending X. A curve running from right to left therefore gets
-                    // its pieces listed left to right. RegenerateCurveList relies on this ordering
-                    // and reverses the pieces for bottom lists.
-                    newPointList.Sort((p1, p2) => p1.X.CompareTo(p2.X));
+                    // Pieces follow ascending X, and ascending Z on a vertical curve. A curve running
+                    // from right to left therefore gets its pieces listed left to right.
+                    // RegenerateCurveList relies on this ordering and reverses the pieces for bottom
+                    // lists.
+                    newPointList.Sort((p1, p2) => p1.X != p2.X ? p1.X.CompareTo(p2.X) : p1.Z.CompareTo(p2.Z));
 
                     for (int newCurve = 0; newCurve < newPointList.Count - 1; newCurve++)
                     {

@@ -95,7 +95,8 @@ namespace Quarovan.MStab.IO.Classic
 
             sortByHeadLeft.Sort((item1, item2) =>
             {
-                // Lower Z sorts first here, so the left candidate at index 0 is the lowest one.
+                // Lower Z sorts first here, so the candidate at index 0 on each side is the lowest
+                // one.
                 if (item2.HeadPoint.Z < item1.HeadPoint.Z || item2.EndPoint.Z < item1.EndPoint.Z)
                     return 1;
                 if (item2.HeadPoint.Z == item1.HeadPoint.Z && item2.EndPoint.Z == item1.EndPoint.Z)
@@ -104,7 +105,7 @@ namespace Quarovan.MStab.IO.Classic
             });
             sortByHeadRight.Sort((item1, item2) =>
             {
-                if (item2.HeadPoint.Z > item1.HeadPoint.Z || item2.EndPoint.Z > item1.EndPoint.Z)
+                if (item2.HeadPoint.Z < item1.HeadPoint.Z || item2.EndPoint.Z < item1.EndPoint.Z)
                     return 1;
                 if (item2.HeadPoint.Z == item1.HeadPoint.Z && item2.EndPoint.Z == item1.EndPoint.Z)
                     return 0;
