@@ -52,7 +52,7 @@ namespace Quarovan.MStab.IO.Classic
         private static extern int CreateHandle();
 
         [DllImport(CMStabSerializerConstants.dgsSerializer)]
-        private static extern int DestroyHandle(int aPointer);
+        private static extern int DestroyHandle(int aHandle);
 
         [DllImport(CMStabSerializerConstants.dgsSerializer)]
         private static extern int GetActiveHandleCount();
@@ -62,13 +62,13 @@ namespace Quarovan.MStab.IO.Classic
         /// accept that encoding.
         /// </summary>
         [DllImport(CMStabSerializerConstants.dgsSerializer)]
-        private static extern bool LoadMStabFile(int aPointer, String aMStabFile);
+        private static extern bool LoadMStabFile(int aHandle, String aMStabFile);
 
         [DllImport(CMStabSerializerConstants.dgsSerializer)]
-        private static extern bool WriteMStabFile(int Pointer, String aMStabFile);
+        private static extern bool WriteMStabFile(int aHandle, String aMStabFile);
 
         [DllImport(CMStabSerializerConstants.dgsSerializer)]
-        private static extern bool CompairWithOtherInputFile(int aPointer, String aCompairFile);
+        private static extern bool CompairWithOtherInputFile(int aHandle, String aCompairFile);
 
         public int ClassicGetHandle
         {
@@ -134,8 +134,7 @@ namespace Quarovan.MStab.IO.Classic
         /// <returns></returns>
         public int ClassicGetHandleCount()
         {
-            int aHandleCount = GetActiveHandleCount();
-            return aHandleCount;
+            return GetActiveHandleCount();
         }
 
         /// <summary>
@@ -148,8 +147,7 @@ namespace Quarovan.MStab.IO.Classic
             // A missing file is reported as FileNotFoundException before the native call; a false
             // return means the library itself rejected the file.
             if (!File.Exists(aMStabFile)) throw new FileNotFoundException(aMStabFile);
-            bool aCheck = LoadMStabFile(this.classicMStabHandle, aMStabFile);
-            return aCheck;
+            return LoadMStabFile(this.classicMStabHandle, aMStabFile);
         }
 
         /// <summary>
@@ -160,8 +158,7 @@ namespace Quarovan.MStab.IO.Classic
         public bool ClassicWriteMStabFile(string aMStabFile)
         {
             // No existence check here, because the target file may not exist yet.
-            bool aCheck = WriteMStabFile(this.classicMStabHandle, aMStabFile);
-            return aCheck;
+            return WriteMStabFile(this.classicMStabHandle, aMStabFile);
         }
 
         /// <summary>
@@ -173,8 +170,7 @@ namespace Quarovan.MStab.IO.Classic
         {
             // The result only says whether the files compare as the library defines it; the
             // current handle must hold a loaded file.
-            bool aCheck = CompairWithOtherInputFile(this.classicMStabHandle, aCompairFile);
-            return aCheck;
+            return CompairWithOtherInputFile(this.classicMStabHandle, aCompairFile);
         }
     }
     
