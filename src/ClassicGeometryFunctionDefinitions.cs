@@ -21,8 +21,7 @@ namespace Quarovan.MStab.IO.Classic
         public static class GeometryConstants
         {
             /// <summary>
-            /// File name of the native library; the point and curve imports below spell the same
-            /// name out literally.
+            /// File name of the native library that every import below names.
             /// </summary>
             public const string dgsSerializer = "DGSMStabSerializer.dll";
             public const int maxPoints = 15000;
@@ -41,7 +40,7 @@ namespace Quarovan.MStab.IO.Classic
             /// Exactly two point indices per curve, held as a fixed in-line array rather than a
             /// pointer.
             /// </summary>
-            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 2)]
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = GeometryConstants.maxPointsPerCurve)]
             public int[] pointIndices;
         };
 
@@ -175,7 +174,7 @@ namespace Quarovan.MStab.IO.Classic
         };
 
         // Get Geometry
-        [DllImport("DGSMStabSerializer.dll")]
+        [DllImport(GeometryConstants.dgsSerializer)]
         static extern bool GetExternalGeometryPoint(int aHandle, int aIndex, 
                 ref GeometryPoint aResult);
         /// <summary>
@@ -192,7 +191,7 @@ namespace Quarovan.MStab.IO.Classic
         /// Uses the default CharSet, which has no effect here because GeometryCurve holds no
         /// strings; the bool return marshals as a 4-byte BOOL.
         /// </summary>
-        [DllImport("DGSMStabSerializer.dll")]
+        [DllImport(GeometryConstants.dgsSerializer)]
         static extern bool GetExternalGeometryCurve(int aHandle, int aIndex,
                 ref GeometryCurve aResult);
         public static bool ClassicGetGeoCurves(int handle, int aIndex,

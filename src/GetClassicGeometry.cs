@@ -160,11 +160,10 @@ namespace Quarovan.MStab.IO.Classic
                 if (aGeometryLayers == null)
                 {
                     aGeometryLayers = new ClassicGeometryFunctionDefinitions.GeometryLayers();
-                    // The array length of 500 matches GeometryConstants.maxLayers, the SizeConst
-                    // the layout declares. This set-up runs only for a null argument; an object
-                    // passed in goes to the reader as it is.
-                    aGeometryLayers.layers = new ClassicGeometryFunctionDefinitions.GeoLayer[500];
-                    for (int i = 0; i < 500; i++)
+                    // The array length is the SizeConst the layout declares. This set-up runs
+                    // only for a null argument; an object passed in goes to the reader as it is.
+                    aGeometryLayers.layers = new ClassicGeometryFunctionDefinitions.GeoLayer[ClassicGeometryFunctionDefinitions.GeometryConstants.maxLayers];
+                    for (int i = 0; i < ClassicGeometryFunctionDefinitions.GeometryConstants.maxLayers; i++)
                     {
                         aGeometryLayers.layers[i].materialOfLayer = new string(chars);
                     }

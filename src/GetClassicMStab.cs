@@ -166,14 +166,12 @@ namespace Quarovan.MStab.IO.Classic
                 if (aLineLoads == null)
                 {
                     aLineLoads = new MStabLineLoads();
-                    // A fresh MStabLineLoads gets exactly 10 entries. An object from the caller
-                    // keeps its own array, whatever its length, and none of its names are
+                    // A fresh MStabLineLoads gets exactly maxLoads entries. An object from the
+                    // caller keeps its own array, whatever its length, and none of its names are
                     // reseeded.
-                    aLineLoads.lineLoad = new LineLoad[10];
-                    for (int i = 0; i < 10; i++)
+                    aLineLoads.lineLoad = new LineLoad[MStabConstants.maxLoads];
+                    for (int i = 0; i < MStabConstants.maxLoads; i++)
                     {
-                        // The loop bound of 10 must match the array length above. A larger bound
-                        // would throw IndexOutOfRangeException.
                         aLineLoads.lineLoad[i].itemName = new string(str);
                     }
                 }
@@ -222,10 +220,10 @@ namespace Quarovan.MStab.IO.Classic
                 if (aNails == null)
                 {
                     aNails = new MStabNails();
-                    // Like line loads, a new nail list gets 10 entries, each with a 1024-NUL
-                    // itemName; a caller-supplied list is left as it is.
-                    aNails.nail = new Nail[10];
-                    for (int i = 0; i < 10; i++)
+                    // Like line loads, a new nail list gets maxNails entries, each with a
+                    // 1024-NUL itemName; a caller-supplied list is left as it is.
+                    aNails.nail = new Nail[MStabConstants.maxNails];
+                    for (int i = 0; i < MStabConstants.maxNails; i++)
                     {
                         aNails.nail[i].itemName = new string(str);
                     }
@@ -252,10 +250,10 @@ namespace Quarovan.MStab.IO.Classic
                 if (aUniformLoads == null)
                 {
                     aUniformLoads = new MStabUniformLoads();
-                    // Uniform loads follow the same 10-entry pattern, and each itemName is seeded
-                    // with a separate 1024-character string.
-                    aUniformLoads.uniformLoad = new UniformLoad[10];
-                    for (int i = 0; i < 10; i++)
+                    // Uniform loads follow the same maxLoads-entry pattern, and each itemName is
+                    // seeded with a separate 1024-character string.
+                    aUniformLoads.uniformLoad = new UniformLoad[MStabConstants.maxLoads];
+                    for (int i = 0; i < MStabConstants.maxLoads; i++)
                     {
                         aUniformLoads.uniformLoad[i].itemName = new string(str);
                     }
@@ -353,10 +351,10 @@ namespace Quarovan.MStab.IO.Classic
                 if (aGeoTextiles == null)
                 {
                     aGeoTextiles = new MStabGeoTextiles();
-                    // A new geotextile list gets 10 entries. The seeded field is geoTextileName,
-                    // not itemName as in the load and nail lists.
-                    aGeoTextiles.geoTextiles = new GeoTextile[10];
-                    for (int i = 0; i < 10; i++)
+                    // A new geotextile list gets maxGeotextiles entries. The seeded field is
+                    // geoTextileName, not itemName as in the load and nail lists.
+                    aGeoTextiles.geoTextiles = new GeoTextile[MStabConstants.maxGeotextiles];
+                    for (int i = 0; i < MStabConstants.maxGeotextiles; i++)
                     {
                         aGeoTextiles.geoTextiles[i].geoTextileName = new string(str);
                     }
@@ -406,10 +404,10 @@ namespace Quarovan.MStab.IO.Classic
                 if (aForbiddenLines == null)
                 {
                     aForbiddenLines = new MStabForbiddenLines();
-                    // Forbidden lines also use a 10-entry array, here named lines, with itemName
-                    // seeded on each entry.
-                    aForbiddenLines.lines = new ForbiddenLine[10];
-                    for (int i = 0; i < 10; i++)
+                    // Forbidden lines also use a maxForbiddenLines-entry array, here named lines,
+                    // with itemName seeded on each entry.
+                    aForbiddenLines.lines = new ForbiddenLine[MStabConstants.maxForbiddenLines];
+                    for (int i = 0; i < MStabConstants.maxForbiddenLines; i++)
                     {
                         aForbiddenLines.lines[i].itemName = new string(str);
                     }

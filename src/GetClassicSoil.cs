@@ -46,10 +46,10 @@ namespace Quarovan.MStab.IO.Classic
                 if (aSoilNameList == null)
                 {
                     aSoilNameList = new ClassicSoilFunctionDefinitions.SoilNameList();
-                    // Room for 100 names, each starting as 1024 '\0' characters; this set-up
-                    // happens only for a null argument.
-                    aSoilNameList.soilName = new string[100];
-                    for (int i = 0; i < 100; i++)
+                    // Room for maxSoilGroups names, each starting as 1024 '\0' characters; this
+                    // set-up happens only for a null argument.
+                    aSoilNameList.soilName = new string[ClassicSoilFunctionDefinitions.SoilConstants.maxSoilGroups];
+                    for (int i = 0; i < ClassicSoilFunctionDefinitions.SoilConstants.maxSoilGroups; i++)
                     {
                         aSoilNameList.soilName[i] = new string(chars);
                     }
@@ -92,10 +92,10 @@ namespace Quarovan.MStab.IO.Classic
                 if (aSigmaTauCurves == null)
                 {
                     aSigmaTauCurves = new ClassicMStabFunctionDefinitions.MStabSigmaTauCurves();
-                    // 1000 curve slots, each with its item name preset to a 1024-character '\0'
-                    // buffer, created only when null is passed.
-                    aSigmaTauCurves.curves = new ClassicMStabFunctionDefinitions.Curves[1000];
-                    for (int i = 0; i < 1000; i++)
+                    // maxStressTables curve slots, each with its item name preset to a
+                    // 1024-character '\0' buffer, created only when null is passed.
+                    aSigmaTauCurves.curves = new ClassicMStabFunctionDefinitions.Curves[ClassicMStabFunctionDefinitions.MStabConstants.maxStressTables];
+                    for (int i = 0; i < ClassicMStabFunctionDefinitions.MStabConstants.maxStressTables; i++)
                     {
                         aSigmaTauCurves.curves[i].itemName = new string(chars);
                     }
@@ -118,10 +118,10 @@ namespace Quarovan.MStab.IO.Classic
                 if (bondStressDiagrams == null)
                 {
                     bondStressDiagrams = new ClassicMStabFunctionDefinitions.MStabBondStressDiagrams();
-                    // Same 1000-slot layout and name buffers as the sigma-tau curves, using the
-                    // same Curves type.
-                    bondStressDiagrams.curves = new ClassicMStabFunctionDefinitions.Curves[1000];
-                    for (int i = 0; i < 1000; i++)
+                    // Same layout and name buffers as the sigma-tau curves, using the same
+                    // Curves type.
+                    bondStressDiagrams.curves = new ClassicMStabFunctionDefinitions.Curves[ClassicMStabFunctionDefinitions.MStabConstants.maxStressTables];
+                    for (int i = 0; i < ClassicMStabFunctionDefinitions.MStabConstants.maxStressTables; i++)
                     {
                         bondStressDiagrams.curves[i].itemName = new string(chars);
                     }
