@@ -88,10 +88,10 @@ namespace Quarovan.MStab.IO.Classic
         static extern bool SetExternalSlipInterval(Int32 aHandle, MStabSlipInterval aResult);
 
         [DllImport(MStabConstants.dgsSerializer)]
-        static extern bool GetExternalLineLoads(Int32 aHandle, ref MStabLineLoads aResulte);
+        static extern bool GetExternalLineLoads(Int32 aHandle, ref MStabLineLoads aResult);
 
         [DllImport(MStabConstants.dgsSerializer)]
-        static extern bool SetExternalLineLoads(Int32 aHandle, MStabLineLoads aResulte);
+        static extern bool SetExternalLineLoads(Int32 aHandle, MStabLineLoads aResult);
 
         /// <summary>
         /// This overload shares its entry point with the one taking MStabNailTypeDefaults. The
@@ -99,13 +99,13 @@ namespace Quarovan.MStab.IO.Classic
         /// native function with different record layouts.
         /// </summary>
         [DllImport(MStabConstants.dgsSerializer)]
-        static extern bool GetExternalNailTypeDefaults(Int32 aHandle, ref MStabDefaultNail aResulte);
+        static extern bool GetExternalNailTypeDefaults(Int32 aHandle, ref MStabDefaultNail aResult);
 
         [DllImport(MStabConstants.dgsSerializer)]
-        static extern bool GetExternalNails(Int32 aHandle, ref MStabNails aResulte);
+        static extern bool GetExternalNails(Int32 aHandle, ref MStabNails aResult);
 
         [DllImport(MStabConstants.dgsSerializer)]
-        static extern bool SetExternalNails(Int32 aHandle, MStabNails aResulte);
+        static extern bool SetExternalNails(Int32 aHandle, MStabNails aResult);
 
         [DllImport(MStabConstants.dgsSerializer)]
         static extern bool GetExternalUniformLoads(Int32 aHandle, ref MStabUniformLoads aResult);

@@ -269,20 +269,20 @@ namespace Quarovan.MStab.IO.Classic
         /// <summary>
         /// Get classic temporallyloads
         /// </summary>
-        public static void GetClassicTemporallyLoadsDegree(int handle, ref MStabTemporaryLoadsDegree aTemporallyLoads)
+        public static void GetClassicTemporallyLoadsDegree(int handle, ref MStabTemporaryLoadsDegree aTemporaryLoadsDegree)
         {
             try
             {
                 //----------------------------------------------------
                 //last parameter is: result
                 //----------------------------------------------------
-                if (aTemporallyLoads == null)
+                if (aTemporaryLoadsDegree == null)
                 {
-                    aTemporallyLoads = new MStabTemporaryLoadsDegree();
+                    aTemporaryLoadsDegree = new MStabTemporaryLoadsDegree();
                 }
                 // The method name spells "Temporally" while the structure and getter use
                 // "Temporary"; a search must cover both spellings to find the pair.
-                if (!ClassicGetTemporaryLoadsDegree(handle, ref aTemporallyLoads))
+                if (!ClassicGetTemporaryLoadsDegree(handle, ref aTemporaryLoadsDegree))
                     throw (new ClassicMStabException("Could not get object from ClassicMStab"));
             }
             catch (ClassicMStabException)
@@ -838,20 +838,18 @@ namespace Quarovan.MStab.IO.Classic
         /// <summary>
         /// Get classic genetic algorithm options
         /// </summary>
-        public static void GetClassicGeneticAlgorithmOptions(int handle, ref MStabGeneticAlgorithmOptions aCalcOptions)
+        public static void GetClassicGeneticAlgorithmOptions(int handle, ref MStabGeneticAlgorithmOptions aGeneticAlgorithmOptions)
         {
             try
             {
                 //----------------------------------------------------
                 //last parameter is: result
                 //----------------------------------------------------
-                if (aCalcOptions == null)
+                if (aGeneticAlgorithmOptions == null)
                 {
-                    // The parameter is named aCalcOptions but holds MStabGeneticAlgorithmOptions,
-                    // not the calculation options of the method above.
-                    aCalcOptions = new MStabGeneticAlgorithmOptions();
+                    aGeneticAlgorithmOptions = new MStabGeneticAlgorithmOptions();
                 }
-                if (!ClassicGetGeneticAlgorithmOptions(handle, ref aCalcOptions))
+                if (!ClassicGetGeneticAlgorithmOptions(handle, ref aGeneticAlgorithmOptions))
                     throw (new ClassicMStabException("Could not get object from ClassicMStab"));
             }
             catch (ClassicMStabException)

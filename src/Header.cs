@@ -19,8 +19,8 @@ namespace Quarovan.MStab.IO.Classic
             : base(message, inner)
         {}
 
-        protected HeaderException(SerializationInfo info, StreamingContext conte)
-            : base(info, conte)
+        protected HeaderException(SerializationInfo info, StreamingContext context)
+            : base(info, context)
         {}
     }
 
