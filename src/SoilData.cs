@@ -79,12 +79,12 @@ namespace Quarovan.MStab.IO.Classic
                         // above phreatic level
                         GetClassicSoil.GetClassicSoilParamValueDouble(handle, lSoilNameList.soilName[arrayCounter],
                                                                       "SoilGamDry", ref tempValue);
-                        soil.AbovePhreaticLevel = (double) tempValue;
+                        soil.AbovePhreaticLevel = tempValue;
 
                         // below phreatic level
                         GetClassicSoil.GetClassicSoilParamValueDouble(handle, lSoilNameList.soilName[arrayCounter],
                                                                       "SoilGamWet", ref tempValue);
-                        soil.BelowPhreaticLevel = (double) tempValue;
+                        soil.BelowPhreaticLevel = tempValue;
 
                         // Soil color
                         int color;
@@ -99,8 +99,8 @@ namespace Quarovan.MStab.IO.Classic
                         Red = color & 0x00FF0000;
                         Green = (color & 0x0000FF00);
                         Blue = (color & 0x000000FF);
-                        Green = (int) (Green >> 8);
-                        Red = (int) (Red >> 16);
+                        Green = Green >> 8;
+                        Red = Red >> 16;
                         soil.Color = Color.FromArgb(Blue, Green, Red);
 
                         // Shear strength type
@@ -459,8 +459,8 @@ namespace Quarovan.MStab.IO.Classic
         /// </summary>
         public void GetProbabilisticDefaults(int handle, StabilityModel stabilityModel)
         {
-            ClassicMStabFunctionDefinitions.MStabProbabilisticDefaults i = null;
-            GetClassicMStab.GetClassicProbabilisticDefaults(handle, ref i);
+            ClassicMStabFunctionDefinitions.MStabProbabilisticDefaults classicDefaults = null;
+            GetClassicMStab.GetClassicProbabilisticDefaults(handle, ref classicDefaults);
             var probabilisticDefaults = new ProbabilisticDefaults();
 
             // Assigned before it is filled, so an exception part way through leaves a partly
@@ -469,77 +469,77 @@ namespace Quarovan.MStab.IO.Classic
 
             // Soil
             // Cohesion
-            probabilisticDefaults.CohesionStochast.DesignFactor = i.cohesionDesignPartial;
-            probabilisticDefaults.CohesionStochast.DesignDeviation = i.cohesionDesignStdDev;
-            probabilisticDefaults.CohesionStochast.DistributionType = ConvertToDistributionType(i.cohesionDistribution);
-            probabilisticDefaults.CohesionStochast.Variation = i.cohesionVariationTotal;
+            probabilisticDefaults.CohesionStochast.DesignFactor = classicDefaults.cohesionDesignPartial;
+            probabilisticDefaults.CohesionStochast.DesignDeviation = classicDefaults.cohesionDesignStdDev;
+            probabilisticDefaults.CohesionStochast.DistributionType = ConvertToDistributionType(classicDefaults.cohesionDistribution);
+            probabilisticDefaults.CohesionStochast.Variation = classicDefaults.cohesionVariationTotal;
 
             // Compression stochast
-            probabilisticDefaults.CompressionStochast.DesignFactor = i.compressionRatioDesignPartial;
-            probabilisticDefaults.CompressionStochast.DesignDeviation = i.compressionRatioDesignStdDev;
+            probabilisticDefaults.CompressionStochast.DesignFactor = classicDefaults.compressionRatioDesignPartial;
+            probabilisticDefaults.CompressionStochast.DesignDeviation = classicDefaults.compressionRatioDesignStdDev;
             probabilisticDefaults.CompressionStochast.DistributionType =
-                ConvertToDistributionType(i.compressionRatioDistribution);
-            probabilisticDefaults.CompressionStochast.Variation = i.compressionRatioVariationTotal;
+                ConvertToDistributionType(classicDefaults.compressionRatioDistribution);
+            probabilisticDefaults.CompressionStochast.Variation = classicDefaults.compressionRatioVariationTotal;
 
             // Consolidation stochast
-            probabilisticDefaults.ConsolidationStochast.DesignFactor = i.consolidationCoefDesignPartial;
-            probabilisticDefaults.ConsolidationStochast.DesignDeviation = i.consolidationCoefDesignStdDev;
+            probabilisticDefaults.ConsolidationStochast.DesignFactor = classicDefaults.consolidationCoefDesignPartial;
+            probabilisticDefaults.ConsolidationStochast.DesignDeviation = classicDefaults.consolidationCoefDesignStdDev;
             probabilisticDefaults.ConsolidationStochast.DistributionType =
-                ConvertToDistributionType(i.consolidationCoefDistribution);
+                ConvertToDistributionType(classicDefaults.consolidationCoefDistribution);
             // The consolidation, compression-free and hydraulic stochasts take a total standard
             // deviation here, while the others take a variation.
-            probabilisticDefaults.ConsolidationStochast.Deviation = i.consolidationCoefTotalStdDev;
+            probabilisticDefaults.ConsolidationStochast.Deviation = classicDefaults.consolidationCoefTotalStdDev;
 
             // Cu
-            probabilisticDefaults.CuStochast.DesignFactor = i.cuDesignPartial;
-            probabilisticDefaults.CuStochast.DesignDeviation = i.cuDesignStdDev;
-            probabilisticDefaults.CuStochast.DistributionType = ConvertToDistributionType(i.cuDistribution);
-            probabilisticDefaults.CuStochast.Variation = i.cuVariationTotal;
+            probabilisticDefaults.CuStochast.DesignFactor = classicDefaults.cuDesignPartial;
+            probabilisticDefaults.CuStochast.DesignDeviation = classicDefaults.cuDesignStdDev;
+            probabilisticDefaults.CuStochast.DistributionType = ConvertToDistributionType(classicDefaults.cuDistribution);
+            probabilisticDefaults.CuStochast.Variation = classicDefaults.cuVariationTotal;
 
             // HydraulicPressureStochast
-            probabilisticDefaults.HydraulicPressureStochast.DesignFactor = i.hydraulicPressureDesignPartial;
-            probabilisticDefaults.HydraulicPressureStochast.DesignDeviation = i.hydraulicPressureDesignStdDev;
+            probabilisticDefaults.HydraulicPressureStochast.DesignFactor = classicDefaults.hydraulicPressureDesignPartial;
+            probabilisticDefaults.HydraulicPressureStochast.DesignDeviation = classicDefaults.hydraulicPressureDesignStdDev;
             probabilisticDefaults.HydraulicPressureStochast.DistributionType =
-                ConvertToDistributionType(i.hydraulicPressureDistribution);
-            probabilisticDefaults.HydraulicPressureStochast.Deviation = i.hydraulicPressureTotalStdDev;
+                ConvertToDistributionType(classicDefaults.hydraulicPressureDistribution);
+            probabilisticDefaults.HydraulicPressureStochast.Deviation = classicDefaults.hydraulicPressureTotalStdDev;
 
             // FrictionAngleStochast
-            probabilisticDefaults.FrictionAngleStochast.DesignFactor = i.phiDesignPartial;
-            probabilisticDefaults.FrictionAngleStochast.DesignDeviation = i.phiDesignStdDev;
-            probabilisticDefaults.FrictionAngleStochast.DistributionType = ConvertToDistributionType(i.phiDistribution);
-            probabilisticDefaults.FrictionAngleStochast.Variation = i.phiVariationTotal;
+            probabilisticDefaults.FrictionAngleStochast.DesignFactor = classicDefaults.phiDesignPartial;
+            probabilisticDefaults.FrictionAngleStochast.DesignDeviation = classicDefaults.phiDesignStdDev;
+            probabilisticDefaults.FrictionAngleStochast.DistributionType = ConvertToDistributionType(classicDefaults.phiDistribution);
+            probabilisticDefaults.FrictionAngleStochast.Variation = classicDefaults.phiVariationTotal;
 
             // POPStochast
-            probabilisticDefaults.POPStochast.DesignFactor = i.popDesignPartial;
-            probabilisticDefaults.POPStochast.DesignDeviation = i.popDesignStdDev;
-            probabilisticDefaults.POPStochast.DistributionType = ConvertToDistributionType(i.popDistribution);
-            probabilisticDefaults.POPStochast.Variation = i.popVariationTotal;
+            probabilisticDefaults.POPStochast.DesignFactor = classicDefaults.popDesignPartial;
+            probabilisticDefaults.POPStochast.DesignDeviation = classicDefaults.popDesignStdDev;
+            probabilisticDefaults.POPStochast.DistributionType = ConvertToDistributionType(classicDefaults.popDistribution);
+            probabilisticDefaults.POPStochast.Variation = classicDefaults.popVariationTotal;
 
             // RatioCuPcStochast
-            probabilisticDefaults.RatioCuPcStochast.DesignFactor = i.ratioCuPcDesignPartial;
-            probabilisticDefaults.RatioCuPcStochast.DesignDeviation = i.ratioCuPcDesignStdDev;
-            probabilisticDefaults.RatioCuPcStochast.DistributionType = ConvertToDistributionType(i.ratioCuPcDistribution);
-            probabilisticDefaults.RatioCuPcStochast.Variation = i.ratioCuPcVariationTotal;
+            probabilisticDefaults.RatioCuPcStochast.DesignFactor = classicDefaults.ratioCuPcDesignPartial;
+            probabilisticDefaults.RatioCuPcStochast.DesignDeviation = classicDefaults.ratioCuPcDesignStdDev;
+            probabilisticDefaults.RatioCuPcStochast.DistributionType = ConvertToDistributionType(classicDefaults.ratioCuPcDistribution);
+            probabilisticDefaults.RatioCuPcStochast.Variation = classicDefaults.ratioCuPcVariationTotal;
 
             // StressTableStochast
-            probabilisticDefaults.StressTableStochast.DesignFactor = i.stressTableDesignPartial;
-            probabilisticDefaults.StressTableStochast.DesignDeviation = i.stressTableDesignStdDev;
+            probabilisticDefaults.StressTableStochast.DesignFactor = classicDefaults.stressTableDesignPartial;
+            probabilisticDefaults.StressTableStochast.DesignDeviation = classicDefaults.stressTableDesignStdDev;
             probabilisticDefaults.StressTableStochast.DistributionType =
-                ConvertToDistributionType(i.stressTableDistribution);
-            probabilisticDefaults.StressTableStochast.Variation = i.stressTableVariationTotal;
+                ConvertToDistributionType(classicDefaults.stressTableDistribution);
+            probabilisticDefaults.StressTableStochast.Variation = classicDefaults.stressTableVariationTotal;
 
             // Modelfactors
             // Bishop
             probabilisticDefaults.LimitValueBishopStochast.DistributionType =
-                ConvertToDistributionType(i.limitValueBishopDistribution);
-            probabilisticDefaults.LimitValueBishopStochast.Mean = i.limitValueBishopMean;
-            probabilisticDefaults.LimitValueBishopStochast.Deviation = i.limitValueBishopStdDev;
+                ConvertToDistributionType(classicDefaults.limitValueBishopDistribution);
+            probabilisticDefaults.LimitValueBishopStochast.Mean = classicDefaults.limitValueBishopMean;
+            probabilisticDefaults.LimitValueBishopStochast.Deviation = classicDefaults.limitValueBishopStdDev;
 
             // Van
             probabilisticDefaults.LimitValueVanStochast.DistributionType =
-                ConvertToDistributionType(i.limitValueVanDistribution);
-            probabilisticDefaults.LimitValueVanStochast.Mean = i.limitValueVanMean;
-            probabilisticDefaults.LimitValueVanStochast.Deviation = i.limitValueVanStdDev;
+                ConvertToDistributionType(classicDefaults.limitValueVanDistribution);
+            probabilisticDefaults.LimitValueVanStochast.Mean = classicDefaults.limitValueVanMean;
+            probabilisticDefaults.LimitValueVanStochast.Deviation = classicDefaults.limitValueVanStdDev;
         }
 
         #region StressCurves
@@ -553,11 +553,11 @@ namespace Quarovan.MStab.IO.Classic
             if (mStabProject.SoilModel == null)
                 throw new SoilDataException("Soilmodel not instantiated!");
 
-            var lBondStressErrorAction = new ClassicMStabFunctionDefinitions.MStabSoilResistance();
-            GetClassicSoil.GetClassicSoilResistance(handle, ref lBondStressErrorAction);
+            var lSoilResistance = new ClassicMStabFunctionDefinitions.MStabSoilResistance();
+            GetClassicSoil.GetClassicSoilResistance(handle, ref lSoilResistance);
 
             // A zero flag selects Limit; any other value selects the alternative option.
-            if (lBondStressErrorAction.soilResistanceDowelAction == 0)
+            if (lSoilResistance.soilResistanceDowelAction == 0)
             {
                 mStabProject.NailLateralStress = NailLateralStress.Limit;
             }
@@ -566,7 +566,7 @@ namespace Quarovan.MStab.IO.Classic
                 mStabProject.NailLateralStress = NailLateralStress.Resultant;
             }
 
-            if (lBondStressErrorAction.soilResistancePullOut == 0)
+            if (lSoilResistance.soilResistancePullOut == 0)
             {
                 mStabProject.NailShearStress = NailShearStress.Limit;
             }
