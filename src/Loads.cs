@@ -89,17 +89,17 @@ namespace Quarovan.MStab.IO.Classic
                     // be at least that long.
                     for (var j=0; j<mStabNail.nail[i].ShearDistance.Length; j++)
                     {
-                        var sigmaS = mStabNail.nail[i].ShearDistance[j];
-                        if (sigmaS > shearDistance)
+                        var pointShearDistance = mStabNail.nail[i].ShearDistance[j];
+                        if (pointShearDistance > shearDistance)
                         {
-                            nail.ShearStressCurve.AddShearStress(new ShearStress(sigmaS, mStabNail.nail[i].ShearSigma[j]));
-                            shearDistance = sigmaS;
+                            nail.ShearStressCurve.AddShearStress(new ShearStress(pointShearDistance, mStabNail.nail[i].ShearSigma[j]));
+                            shearDistance = pointShearDistance;
                         }
-                        var sigmaL = mStabNail.nail[i].LateralDistance[j];
-                        if (sigmaL > lateralDistance)
+                        var pointLateralDistance = mStabNail.nail[i].LateralDistance[j];
+                        if (pointLateralDistance > lateralDistance)
                         {
-                            nail.LateralStressCurve.AddShearStress(new ShearStress(sigmaL, mStabNail.nail[i].LateralSigma[j]));
-                            lateralDistance = sigmaL;
+                            nail.LateralStressCurve.AddShearStress(new ShearStress(pointLateralDistance, mStabNail.nail[i].LateralSigma[j]));
+                            lateralDistance = pointLateralDistance;
                         }
                     }
 
@@ -123,9 +123,8 @@ namespace Quarovan.MStab.IO.Classic
 
                 for (var i = 0; i < mStabUniformLoadings.nUniformLoads; i++)
                 {
-                    Load load = new UniformLoad {Name = mStabUniformLoadings.uniformLoad[i].itemName};
+                    var uniformLoad = new UniformLoad {Name = mStabUniformLoadings.uniformLoad[i].itemName};
 
-                    UniformLoad uniformLoad = (UniformLoad) load;
                     uniformLoad.DistributionAngle = mStabUniformLoadings.uniformLoad[i].distriAngle;
 
                     uniformLoad.LoadType = (UniformLoad.LoadTypeEnum) mStabUniformLoadings.uniformLoad[i].loadType;
@@ -134,7 +133,7 @@ namespace Quarovan.MStab.IO.Classic
                     uniformLoad.XEnd = mStabUniformLoadings.uniformLoad[i].xend;
                     uniformLoad.XStart = mStabUniformLoadings.uniformLoad[i].xStart;
 
-                    stabilityModel.Create(load);
+                    stabilityModel.Create(uniformLoad);
                 }
 
 
