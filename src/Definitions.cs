@@ -258,9 +258,9 @@ namespace Quarovan.MStab.IO.Classic
 
                 // cuReferenceLevel and the curve and point indices from the native library are
                 // 1-based, hence the minus 1; the boundary index is used as it is.
-                var mLayerNumber = mDllLayers.layers[mStabReferenceCU.cuReferenceLevel - 1].boundaryTopLayer;
+                var mTopBoundaryNumber = mDllLayers.layers[mStabReferenceCU.cuReferenceLevel - 1].boundaryTopLayer;
 
-                var mNumberCurvesOnBoundary = mDllBoundaries.boundaries[mLayerNumber].numberOfCurvesOnBoundary;
+                var mNumberCurvesOnBoundary = mDllBoundaries.boundaries[mTopBoundaryNumber].numberOfCurvesOnBoundary;
 
                 GeometryPoint mPoint = null;
                 var mPointString = new ReferenceLevelLine();
@@ -270,7 +270,7 @@ namespace Quarovan.MStab.IO.Classic
                 // the curves run in order end to end.
                 for (var i = 0; i < mNumberCurvesOnBoundary; i++)
                 {
-                    var curveIndex = mDllBoundaries.boundaries[mLayerNumber].curvesIndices[i] - 1;
+                    var curveIndex = mDllBoundaries.boundaries[mTopBoundaryNumber].curvesIndices[i] - 1;
 
                     if (i == 0)
                     {

@@ -55,13 +55,13 @@ namespace Quarovan.MStab.IO.Classic
 
                 // For each pair of surfaces i and j that both have a classic index, the value for
                 // layer i loaded by layer j is copied.
-                for (int aSurfaceIndex = mStabProject.Geometry.Surfaces.Count, i = 0; i < aSurfaceIndex; i++)
+                for (int surfaceCount = mStabProject.Geometry.Surfaces.Count, i = 0; i < surfaceCount; i++)
                 {
                     int aSurfaceIndexI = 0;
                     if (aSurfaceDictionary.TryGetValue(mStabProject.Geometry.Surfaces[i], out aSurfaceIndexI))
                     {
                         int aSurfaceIndexJ = 0;
-                        for (int j = 0; j < aSurfaceIndex; j++)
+                        for (int j = 0; j < surfaceCount; j++)
                         {
                             if (aSurfaceDictionary.TryGetValue(mStabProject.Geometry.Surfaces[j], out aSurfaceIndexJ))
                             {
@@ -90,15 +90,15 @@ namespace Quarovan.MStab.IO.Classic
         /// </summary>
         private void GetModelFactor(int handle)
         {
-            ClassicMStabFunctionDefinitions.MStabModelFactor classicMStabProject = null;
-            GetClassicMStab.GetClassicModelFactor(handle, ref classicMStabProject);
+            ClassicMStabFunctionDefinitions.MStabModelFactor classicModelFactor = null;
+            GetClassicMStab.GetClassicModelFactor(handle, ref classicModelFactor);
 
-            mStabProject.SoilModel.ModelFactor.IsEndSecionUsed = classicMStabProject.isEndSectionUsed;
-            mStabProject.SoilModel.ModelFactor.LatStressRatio = classicMStabProject.latStressRatioLength;
-            mStabProject.SoilModel.ModelFactor.LimitValue = classicMStabProject.limitValue;
-            mStabProject.SoilModel.ModelFactor.SectionalLength = classicMStabProject.sectionLength;
-            mStabProject.SoilModel.ModelFactor.StandardDeviation = classicMStabProject.standardDeviation;
-            mStabProject.SoilModel.ModelFactor.VarEdgeContribution = classicMStabProject.varEdgeContribution;
+            mStabProject.SoilModel.ModelFactor.IsEndSecionUsed = classicModelFactor.isEndSectionUsed;
+            mStabProject.SoilModel.ModelFactor.LatStressRatio = classicModelFactor.latStressRatioLength;
+            mStabProject.SoilModel.ModelFactor.LimitValue = classicModelFactor.limitValue;
+            mStabProject.SoilModel.ModelFactor.SectionalLength = classicModelFactor.sectionLength;
+            mStabProject.SoilModel.ModelFactor.StandardDeviation = classicModelFactor.standardDeviation;
+            mStabProject.SoilModel.ModelFactor.VarEdgeContribution = classicModelFactor.varEdgeContribution;
         }
     }
 }

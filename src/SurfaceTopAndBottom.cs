@@ -115,14 +115,14 @@ namespace Quarovan.MStab.IO.Classic
             GeometryCurve leftBottomcurve = sortByHeadLeft[0];
             GeometryCurve rightBottomcurve = sortByHeadRight[0];
 
-            int lefttposition = aLoop.CurveList.FindIndex(x => x == leftBottomcurve);
-            int righttposition = aLoop.CurveList.FindIndex(x => x == rightBottomcurve);
+            int leftposition = aLoop.CurveList.FindIndex(x => x == leftBottomcurve);
+            int rightposition = aLoop.CurveList.FindIndex(x => x == rightBottomcurve);
 
             List<GeometryCurve> templist = new List<GeometryCurve>();
 
             // Walks forward in loop order from the left curve to the right curve, wrapping at the
             // end of the list.
-            for (int i = lefttposition; i != ((righttposition + 1) % aLoop.CurveList.Count); i = (i + 1) % aLoop.CurveList.Count)
+            for (int i = leftposition; i != ((rightposition + 1) % aLoop.CurveList.Count); i = (i + 1) % aLoop.CurveList.Count)
             {
                 templist.Add(aLoop.CurveList[i]);
             }
