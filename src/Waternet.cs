@@ -44,7 +44,6 @@ namespace Quarovan.MStab.IO.Classic
             var originalWaternet = stabilityModel.GeotechnicsData.CurrentWaternet;
             originalWaternet.IsCurrentWaternet = true;
             stabilityModel.GeotechnicsData.CurrentWaternet = originalWaternet;
-            stabilityModel.GeotechnicsData.CurrentWaternet = originalWaternet;
 
             // bottomIndex and topIndex are sized by the number of layers, but AssignWaternetLines
             // indexes them by boundary. The scenario loop overwrites the same arrays in place.
@@ -74,8 +73,7 @@ namespace Quarovan.MStab.IO.Classic
             // CorrectWaternetLines work on the current waternet.
             for (int i = 0; i < externalWaterLevels.numberOfItems; i++)
             {
-                Geotechnics.Waternet createdWaternet = null;
-                createdWaternet = stabilityModel.GeotechnicsData.Create(new Geotechnics.Waternet()) as Geotechnics.Waternet;
+                var createdWaternet = stabilityModel.GeotechnicsData.Create(new Geotechnics.Waternet()) as Geotechnics.Waternet;
                 stabilityModel.GeotechnicsData.CurrentWaternet = createdWaternet;
                 createdWaternet.Name = externalWaterLevels.waterProperties[i].name;
                 createdWaternet.ExternalWaterLevel = externalWaterLevels.waterProperties[i].level;
@@ -272,7 +270,7 @@ namespace Quarovan.MStab.IO.Classic
 
                 if (!dryLayerOnly)
                 {
-                    int lastCreatedBottomLine = -1;
+                    int lastCreatedLine = -1;
                     Dictionary<WaternetLine, bool> waterLinesWithOffset = new Dictionary<WaternetLine, bool>();
                     for (int i = 0; i < classicGeometryBoundaries.numberOfBoundaries; i++)
                     {
@@ -290,7 +288,7 @@ namespace Quarovan.MStab.IO.Classic
                             // same head would give a line that is not needed.
                             int nextDefinedWaterline = NextDefinedWaterline(bottomIndex, topIndex, i, true);
                             bool waterlineCanBeCreated = nextDefinedWaterline != -1 && nextDefinedWaterline != bottomLine;
-                            bool waterlineHasBeenPreviouslyCreated = lastCreatedBottomLine != -1 && lastCreatedBottomLine != bottomLine;
+                            bool waterlineHasBeenPreviouslyCreated = lastCreatedLine != -1 && lastCreatedLine != bottomLine;
                             bool hasCurvesInCommonWithLowerBoundary =HasCurvesInCommonWithLowerBoundary(i, classicGeometryBoundaries, classicGeometryCurves);
                             if (waterlineCanBeCreated || waterlineHasBeenPreviouslyCreated || hasCurvesInCommonWithLowerBoundary)
                             {
@@ -302,7 +300,7 @@ namespace Quarovan.MStab.IO.Classic
                                 {
                                     isBottomLine[createdBottomLine] = true;
                                     waterLinesWithOffset[createdBottomLine] = true;
-                                    lastCreatedBottomLine = bottomLine;
+                                    lastCreatedLine = bottomLine;
                                 }
                             }
                         }
@@ -310,7 +308,7 @@ namespace Quarovan.MStab.IO.Classic
                         {
                             int nextDefinedWaterline = NextDefinedWaterline(bottomIndex, topIndex, i, false);
                             bool waterlineCanBeCreated = nextDefinedWaterline != -1 && nextDefinedWaterline != topLine;
-                            bool waterlineHasBeenPreviouslyCreated = lastCreatedBottomLine != -1 && lastCreatedBottomLine != topLine;
+                            bool waterlineHasBeenPreviouslyCreated = lastCreatedLine != -1 && lastCreatedLine != topLine;
                             bool hasCurvesInCommonWithLowerBoundary = HasCurvesInCommonWithLowerBoundary(i + 1, classicGeometryBoundaries, classicGeometryCurves);
                             if (waterlineCanBeCreated || waterlineHasBeenPreviouslyCreated || hasCurvesInCommonWithLowerBoundary)
                             {
@@ -322,7 +320,7 @@ namespace Quarovan.MStab.IO.Classic
                                 {
                                     isBottomLine[createdTopLine] = false;
                                     waterLinesWithOffset[createdTopLine] = false;
-                                    lastCreatedBottomLine = topLine;
+                                    lastCreatedLine = topLine;
                                 }
                             }
                         }
@@ -429,29 +427,29 @@ namespace Quarovan.MStab.IO.Classic
             return false;
         }
 
-        private WaternetLine CreateWaterline(StabilityModel aMStabProject, List<ClassicGeometryCurve> classicGeometryCurves, List<ClassicGeometryPoint> classicGeometryPoints, GeometryBoundaries classicGeometryBoundaries, Dictionary<int, GeometryPointString> lines, int i, int bottomLine, double offset, bool isAtTopOfLayer)
+        private WaternetLine CreateWaterline(StabilityModel aMStabProject, List<ClassicGeometryCurve> classicGeometryCurves, List<ClassicGeometryPoint> classicGeometryPoints, GeometryBoundaries classicGeometryBoundaries, Dictionary<int, GeometryPointString> lines, int boundaryIndex, int headLineNumber, double offset, bool isAtTopOfLayer)
         {
-            WaternetLine createdBottomLine = new WaternetLine();
-            if (lines.ContainsKey(bottomLine))
+            WaternetLine createdLine = new WaternetLine();
+            if (lines.ContainsKey(headLineNumber))
             {
-                createdBottomLine.HeadLine = lines[bottomLine];
+                createdLine.HeadLine = lines[headLineNumber];
             }
 
             int[] curves = null;
             if (isAtTopOfLayer)
             {
-                curves = GetBoundariesDifferentFromLowerBoundaries(i, classicGeometryBoundaries, classicGeometryCurves);
+                curves = GetBoundariesDifferentFromLowerBoundaries(boundaryIndex, classicGeometryBoundaries, classicGeometryCurves);
             }
             else
             {
-                curves = GetBoundariesDifferentFromUpperBoundaries(i, classicGeometryBoundaries, classicGeometryCurves);
+                curves = GetBoundariesDifferentFromUpperBoundaries(boundaryIndex, classicGeometryBoundaries, classicGeometryCurves);
             }
             
-            FillLineWithPoints(aMStabProject, createdBottomLine, curves, classicGeometryPoints, classicGeometryCurves, aMStabProject.Geometry.Points, offset, false);
-            if (createdBottomLine.Points.Count > 1)
+            FillLineWithPoints(aMStabProject, createdLine, curves, classicGeometryPoints, classicGeometryCurves, aMStabProject.Geometry.Points, offset, false);
+            if (createdLine.Points.Count > 1)
             {
-                aMStabProject.GeotechnicsData.Create(createdBottomLine);
-                return createdBottomLine;
+                aMStabProject.GeotechnicsData.Create(createdLine);
+                return createdLine;
             }
 
             return null;
