@@ -252,7 +252,7 @@ namespace Quarovan.MStab.IO.Classic
                 {
                     Name = @"Geometry boundary loop"
                 };
-                var mlLoop = new GeometryLoop();
+                var outerCurveLoop = new GeometryLoop();
                 try
                 {
                     //Collect all curves that appear just once in the model
@@ -261,12 +261,12 @@ namespace Quarovan.MStab.IO.Classic
                         int found = 0;
                         foreach (GeometrySurface surface in stabilityModel.Geometry.Surfaces)
                         {
-                            bool bTop = surface.OuterLoop.CurveList.Find(delegate(GeometryCurve y) { return y == curve; }) != null;
-                            if (bTop) found++;
+                            bool bInSurface = surface.OuterLoop.CurveList.Find(delegate(GeometryCurve y) { return y == curve; }) != null;
+                            if (bInSurface) found++;
                         }
                         if (found == 1)
                         {
-                            mlLoop.CurveList.Add(curve);
+                            outerCurveLoop.CurveList.Add(curve);
                         }
                     }
                 }
@@ -274,16 +274,16 @@ namespace Quarovan.MStab.IO.Classic
                 {
                 }
                 // Without any outer curve (no surfaces) there is no boundary loop to build.
-                if (mlLoop.CurveList.Count > 0)
+                if (outerCurveLoop.CurveList.Count > 0)
                 {
-                    geometryBoundaryLoop.CurveList.Add(mlLoop.CurveList[0]);
+                    geometryBoundaryLoop.CurveList.Add(outerCurveLoop.CurveList[0]);
 
 
                     // set first value of geometryBoundaryLoopCurve list as head of curves
-                    GeometryCurve currentCurve = mlLoop.CurveList[0];
+                    GeometryCurve currentCurve = outerCurveLoop.CurveList[0];
 
                     // remove first curve
-                    mlLoop.CurveList.Remove(mlLoop.CurveList[0]);
+                    outerCurveLoop.CurveList.Remove(outerCurveLoop.CurveList[0]);
 
                     //Find first Point of loop
                     GeometryPoint mPoint = null;
@@ -311,14 +311,14 @@ namespace Quarovan.MStab.IO.Classic
                         // Each pass appends the curve attached to mPoint and moves mPoint to that
                         // curve's far end. The walk stops when a pass finds no attached curve, so a
                         // gap leaves the remaining curves out of the loop.
-                        while (bFound && mlLoop.CurveList.Count > 0)
+                        while (bFound && outerCurveLoop.CurveList.Count > 0)
                         {
-                            for (int i = 0; i < mlLoop.CurveList.Count; i++)
+                            for (int i = 0; i < outerCurveLoop.CurveList.Count; i++)
                             {
                                 bFound = false;
-                                //We only test if one side of the mlLoop curve is attached 
+                                //We only test if one side of the outerCurveLoop curve is attached 
                                 //to the curent curve
-                                GeometryCurve curCurve = mlLoop.CurveList[i];
+                                GeometryCurve curCurve = outerCurveLoop.CurveList[i];
                                 if (curCurve != currentCurve)
                                 {
                                     if (mPoint == curCurve.EndPoint || mPoint == curCurve.HeadPoint)
@@ -342,7 +342,7 @@ namespace Quarovan.MStab.IO.Classic
                                         currentCurve = curCurve;
 
                                         geometryBoundaryLoop.CurveList.Add(curCurve);
-                                        mlLoop.CurveList.Remove(curCurve);
+                                        outerCurveLoop.CurveList.Remove(curCurve);
                                         bFound = true;
                                         break;
                                     }
@@ -395,7 +395,7 @@ namespace Quarovan.MStab.IO.Classic
                         }
                     }
                     stabilityModel.Geometry.Left = left;
-                    stabilityModel.Geometry.Right = right; ;
+                    stabilityModel.Geometry.Right = right;
                     stabilityModel.Geometry.Bottom = bottom;
                 }
                 else
@@ -671,96 +671,96 @@ namespace Quarovan.MStab.IO.Classic
                             }
 
                             // calculate curve intersect
-                            var xScetPoint = new GeometryPoint();
+                            var intersectionPoint = new GeometryPoint();
                             // The bottom segment is passed as (p4, p3), that is right to left,
                             // while the top goes left to right.
-                            if (GeometryData.CheckIfIntersectStricktly(p1, p2, p4, p3, ref xScetPoint))
+                            if (GeometryData.CheckIfIntersectStricktly(p1, p2, p4, p3, ref intersectionPoint))
                             {
                                 GeometryPoint correctedPoint = null;
-                                double dxScetHoek1 = System.Math.Abs(p1.X - xScetPoint.X);
-                                double dyScetHoek1 = System.Math.Abs(p1.Y - xScetPoint.Y);
-                                double dzScetHoek1 = System.Math.Abs(p1.Z - xScetPoint.Z);
-                                double dxScetHoek2 = System.Math.Abs(p2.X - xScetPoint.X);
-                                double dyScetHoek2 = System.Math.Abs(p2.Y - xScetPoint.Y);
-                                double dzScetHoek2 = System.Math.Abs(p2.Z - xScetPoint.Z);
+                                double dxEnd1 = System.Math.Abs(p1.X - intersectionPoint.X);
+                                double dyEnd1 = System.Math.Abs(p1.Y - intersectionPoint.Y);
+                                double dzEnd1 = System.Math.Abs(p1.Z - intersectionPoint.Z);
+                                double dxEnd2 = System.Math.Abs(p2.X - intersectionPoint.X);
+                                double dyEnd2 = System.Math.Abs(p2.Y - intersectionPoint.Y);
+                                double dzEnd2 = System.Math.Abs(p2.Z - intersectionPoint.Z);
 
-                                // someX and someY are Manhattan distances from the crossing to
-                                // each end of the curve. A crossing within 0.0001 of an end is not
-                                // a split point, since the curve already ends there.
-                                double someX = dxScetHoek1 + dyScetHoek1 + dzScetHoek1;
-                                double someY = dxScetHoek2 + dyScetHoek2 + dzScetHoek2;
+                                // distanceToFirstEnd and distanceToSecondEnd are Manhattan distances
+                                // from the crossing to each end of the curve. A crossing within 0.0001
+                                // of an end is not a split point, since the curve already ends there.
+                                double distanceToFirstEnd = dxEnd1 + dyEnd1 + dzEnd1;
+                                double distanceToSecondEnd = dxEnd2 + dyEnd2 + dzEnd2;
 
 
                                 //check if we are within 1 mm of one of the ends of the topcurve
-                                if (someX > 0.0001 && someY > 0.0001)
+                                if (distanceToFirstEnd > 0.0001 && distanceToSecondEnd > 0.0001)
                                 {
                                     // An existing point within 0.0001 on every axis is reused, so
                                     // that a top and a bottom curve split at the same place share
                                     // one point object. The piece lookup further down compares
                                     // points by reference.
-                                    correctedPoint = aMStabProject.Geometry.Points.Find(x => System.Math.Abs(x.X - xScetPoint.X) < 0.0001 &&
-                                                                                                 System.Math.Abs(x.Y - xScetPoint.Y) < 0.0001 &&
-                                                                                                 System.Math.Abs(x.Z - xScetPoint.Z) < 0.0001);
+                                    correctedPoint = aMStabProject.Geometry.Points.Find(x => System.Math.Abs(x.X - intersectionPoint.X) < 0.0001 &&
+                                                                                                 System.Math.Abs(x.Y - intersectionPoint.Y) < 0.0001 &&
+                                                                                                 System.Math.Abs(x.Z - intersectionPoint.Z) < 0.0001);
 
                                     if (correctedPoint == null)
                                     {
-                                        aMStabProject.Geometry.Create(xScetPoint);
+                                        aMStabProject.Geometry.Create(intersectionPoint);
                                     }
                                     else
                                     {
-                                        xScetPoint = correctedPoint;
+                                        intersectionPoint = correctedPoint;
                                     }
 
                                     if (regCurveDictionary.ContainsKey(topCurveList[curveTop]))
                                     {
-                                        regCurveDictionary[topCurveList[curveTop]].Add(xScetPoint);
+                                        regCurveDictionary[topCurveList[curveTop]].Add(intersectionPoint);
                                     }
                                     else
                                     {
                                         var points = new List<GeometryPoint>();
-                                        points.Add(xScetPoint);
+                                        points.Add(intersectionPoint);
                                         regCurveDictionary.Add(topCurveList[curveTop], points);
                                     }
                                 }
 
-                                // The same test is repeated for the bottom curve. xScetPoint may
-                                // already have been replaced by the existing or newly created
+                                // The same test is repeated for the bottom curve. intersectionPoint
+                                // may already have been replaced by the existing or newly created
                                 // point above, and both curves register that same object.
-                                dxScetHoek1 = System.Math.Abs(p3.X - xScetPoint.X);
-                                dyScetHoek1 = System.Math.Abs(p3.Y - xScetPoint.Y);
-                                dzScetHoek1 = System.Math.Abs(p3.Z - xScetPoint.Z);
-                                dxScetHoek2 = System.Math.Abs(p4.X - xScetPoint.X);
-                                dyScetHoek2 = System.Math.Abs(p4.Y - xScetPoint.Y);
-                                dzScetHoek2 = System.Math.Abs(p4.Z - xScetPoint.Z);
+                                dxEnd1 = System.Math.Abs(p3.X - intersectionPoint.X);
+                                dyEnd1 = System.Math.Abs(p3.Y - intersectionPoint.Y);
+                                dzEnd1 = System.Math.Abs(p3.Z - intersectionPoint.Z);
+                                dxEnd2 = System.Math.Abs(p4.X - intersectionPoint.X);
+                                dyEnd2 = System.Math.Abs(p4.Y - intersectionPoint.Y);
+                                dzEnd2 = System.Math.Abs(p4.Z - intersectionPoint.Z);
 
-                                someX = dxScetHoek1 + dyScetHoek1 + dzScetHoek1;
-                                someY = dxScetHoek2 + dyScetHoek2 + dzScetHoek2;
+                                distanceToFirstEnd = dxEnd1 + dyEnd1 + dzEnd1;
+                                distanceToSecondEnd = dxEnd2 + dyEnd2 + dzEnd2;
 
 
                                 //check if we are within 1 mm of one of the ends of the bottomcurve
-                                if (someX > 0.0001 && someY > 0.0001)
+                                if (distanceToFirstEnd > 0.0001 && distanceToSecondEnd > 0.0001)
                                 {
-                                    correctedPoint = aMStabProject.Geometry.Points.Find(x => System.Math.Abs(x.X - xScetPoint.X) < 0.0001 &&
-                                                                                           System.Math.Abs(x.Y - xScetPoint.Y) < 0.0001 &&
-                                                                                           System.Math.Abs(x.Z - xScetPoint.Z) < 0.0001);
+                                    correctedPoint = aMStabProject.Geometry.Points.Find(x => System.Math.Abs(x.X - intersectionPoint.X) < 0.0001 &&
+                                                                                           System.Math.Abs(x.Y - intersectionPoint.Y) < 0.0001 &&
+                                                                                           System.Math.Abs(x.Z - intersectionPoint.Z) < 0.0001);
 
                                     if (correctedPoint == null)
                                     {
-                                        aMStabProject.Geometry.Create(xScetPoint);
+                                        aMStabProject.Geometry.Create(intersectionPoint);
                                     }
                                     else
                                     {
-                                        xScetPoint = correctedPoint;
+                                        intersectionPoint = correctedPoint;
                                     }
 
                                     if (regCurveDictionary.ContainsKey(bottomCurveList[curveBottom]))
                                     {
-                                        regCurveDictionary[bottomCurveList[curveBottom]].Add(xScetPoint);
+                                        regCurveDictionary[bottomCurveList[curveBottom]].Add(intersectionPoint);
                                     }
                                     else
                                     {
                                         var points = new List<GeometryPoint>();
-                                        points.Add(xScetPoint);
+                                        points.Add(intersectionPoint);
                                         regCurveDictionary.Add(bottomCurveList[curveBottom], points);
                                     }
                                 }
@@ -944,14 +944,14 @@ namespace Quarovan.MStab.IO.Classic
                             // Slopes are dZ/dX. A vertical curve gives a division by zero and so
                             // an infinite or NaN slope. NaN never equals itself, so a vertical
                             // touching curve always counts as non-parallel.
-                            double dif11 = (p2.Z - p1.Z);
-                            double dif12 = (p2.X - p1.X);
-                            double dif21 = (p4.Z - p3.Z);
-                            double dif22 = (p4.X - p3.X);
-                            double dAngle1 = dif11 / dif12;
-                            double dAngle2 = dif21 / dif22;
+                            double dz1 = (p2.Z - p1.Z);
+                            double dx1 = (p2.X - p1.X);
+                            double dz2 = (p4.Z - p3.Z);
+                            double dx2 = (p4.X - p3.X);
+                            double slope1 = dz1 / dx1;
+                            double slope2 = dz2 / dx2;
 
-                            if (dAngle1 != dAngle2)
+                            if (slope1 != slope2)
                             {
                                 bFound = true;
                                 bodyList.Add(topCurves[i]);
@@ -1183,8 +1183,8 @@ namespace Quarovan.MStab.IO.Classic
             // curves that belongs to this surface and add them to a curve loop.
             var outerLoop = new GeometryLoop();
             // start with adding the first curve in the curve list to the outerloop
-            GeometryCurve disBody = project.Geometry.Curves.Find(x => x == curves[0]);
-            outerLoop.CurveList.Add(disBody);
+            GeometryCurve firstCurve = project.Geometry.Curves.Find(x => x == curves[0]);
+            outerLoop.CurveList.Add(firstCurve);
 
             // now append the rest of the curves
             GeometryPoint head = project.Geometry.Curves.Find(x => x == curves[0]).HeadPoint;
@@ -1219,29 +1219,29 @@ namespace Quarovan.MStab.IO.Classic
                 }
 
                 // Distances use X and Z only; Y is ignored. Example: an end at (10, 0) and a next
-                // curve from (10, 0) to (15, 2) give diq1 = 0 and diq2 = sqrt(25 + 4) ≈ 5.39, so
-                // the curve is taken as it stands.
-                double diq1 = System.Math.Sqrt(((end.X - tempHead.X) * (end.X - tempHead.X)) + ((end.Z - tempHead.Z) * (end.Z - tempHead.Z)));
-                double diq2 = System.Math.Sqrt(((end.X - tempEnd.X) * (end.X - tempEnd.X)) + ((end.Z - tempEnd.Z) * (end.Z - tempEnd.Z)));
-                double tDiq = 0.0;
+                // curve from (10, 0) to (15, 2) give distanceToHead = 0 and distanceToEnd =
+                // sqrt(25 + 4) ≈ 5.39, so the curve is taken as it stands.
+                double distanceToHead = System.Math.Sqrt(((end.X - tempHead.X) * (end.X - tempHead.X)) + ((end.Z - tempHead.Z) * (end.Z - tempHead.Z)));
+                double distanceToEnd = System.Math.Sqrt(((end.X - tempEnd.X) * (end.X - tempEnd.X)) + ((end.Z - tempEnd.Z) * (end.Z - tempEnd.Z)));
+                double gap = 0.0;
 
                 // The next curve is turned around in local terms when its end point lies nearer to
                 // the current end, so that tempHead is always the joining side.
-                if (diq2 < diq1)
+                if (distanceToEnd < distanceToHead)
                 {
                     GeometryPoint tempPoint = tempHead;
                     tempHead = tempEnd;
                     tempEnd = tempPoint;
-                    tDiq = diq2;
+                    gap = distanceToEnd;
                 }
                 else
                 {
-                    tDiq = diq1;
+                    gap = distanceToHead;
                 }
 
                 // Only an exact zero counts as connected. Any gap, however small, produces a new
                 // connecting curve.
-                if (tDiq != 0.0)
+                if (gap != 0.0)
                 {
                     var segmentBody = new GeometryCurve
                                           {
