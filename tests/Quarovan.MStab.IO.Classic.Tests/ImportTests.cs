@@ -12,7 +12,7 @@ using Xunit;
 namespace Quarovan.MStab.IO.Classic.Tests
 {
     /// <summary>
-    /// J1 (ConvertProject of a .sti file) and J2 (geometry of a .geo file into a given model).
+    /// ConvertProject of a .sti file, and the geometry of a .geo file into a given model.
     /// </summary>
     public class ImportTests
     {

@@ -5,8 +5,8 @@ using static Quarovan.MStab.IO.Classic.ClassicMStabFunctionDefinitions;
 namespace Quarovan.MStab.IO.Classic.Tests
 {
     /// <summary>
-    /// J4 (a serializer session), J5 (record calls behind a handle, then writing) and J6 (comparing
-    /// with another input file).
+    /// A serializer session, record calls behind a handle followed by writing, and comparing with
+    /// another input file.
     /// </summary>
     public class SerializerTests
     {

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Quarovan.MStab.IO.Classic.Tests
 {
-    /// <summary>J3: stress curves from a text file.</summary>
+    /// <summary>Stress curves from a text file.</summary>
     public class StressCurveReaderTests
     {
         [Fact]
